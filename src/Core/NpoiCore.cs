@@ -1,0 +1,572 @@
+namespace JalvoRia.ExcelCreator
+{
+	using System;
+	using System.Globalization;
+	using System.IO;
+	using System.Text.RegularExpressions;
+	using NPOI.HSSF.UserModel;
+	using NPOI.SS;
+	using NPOI.SS.Formula;
+	using NPOI.SS.UserModel;
+	using NPOI.SS.Util;
+
+	/// <summary>One open book: its output, current sheet, selection and copied area. The Ex forms hand it out as bookInfo.</summary>
+	internal class BookInfo
+	{
+		public IWorkbook Book;
+		public string FileName = "";
+		public Stream Stream;
+		public bool ReadOnly;
+		public int SheetNo;
+		public int Sx, Sy, Ex, Ey;
+		public ISheet ClipSheet;
+		public int ClipSx, ClipSy, ClipEx, ClipEy;
+
+		public ExcelFileType FileType
+		{
+			get { return Book is HSSFWorkbook ? ExcelFileType.Xls : ExcelFileType.Xlsx; }
+		}
+	}
+
+	/// <summary>The work that XlsxCore and XlsCore share over NPOI's SS.UserModel interfaces.</summary>
+	internal abstract partial class NpoiCore : IDisposable
+	{
+		protected readonly int code;
+		protected BookInfo b;
+
+		protected NpoiCore(int code)
+		{
+			this.code = code;
+		}
+
+		public void Dispose()
+		{
+			b = null;
+		}
+
+		public ErrorNo ErrorNo { get; protected set; }
+		public uint WaitTimeout { get; set; }
+		public string TemporaryPath { get; set; }
+		public StreamMode StreamMode { get; set; }
+		public DoubleCellValueMode DoubleCellValueMode { get; set; }
+		public bool ImageFileNonDeleteMode { get; set; }
+		public bool InitFormulaAnswer { get; set; }
+		public bool ChangeRefSheetAddress { get; set; }
+		public bool ChangeNameAddressMode { get; set; }
+
+		/// <summary>A new empty book of this core's format.</summary>
+		protected abstract IWorkbook NewBook();
+
+		protected IWorkbook Book
+		{
+			get { return b.Book; }
+		}
+
+		protected ISheet Sheet
+		{
+			get { return b.Book.GetSheetAt(b.SheetNo); }
+		}
+
+		/// <summary>Starts a call: clears ErrorNo, or sets NoOpenBook and answers false.</summary>
+		protected bool Ok()
+		{
+			ErrorNo = b == null ? ErrorNo.NoOpenBook : ErrorNo.OK;
+			return b != null;
+		}
+
+		protected int Fail(ErrorNo errorNo)
+		{
+			ErrorNo = errorNo;
+			return (int)errorNo;
+		}
+
+		//=== Book ===
+		protected int Create(string fileName, Stream outStream, int sheetMax)
+		{
+			IWorkbook book = NewBook();
+			for (int i = 1; i <= Math.Max(1, sheetMax); i++)
+			{
+				book.CreateSheet("Sheet" + i);
+			}
+			b = new BookInfo { Book = book, FileName = fileName ?? "", Stream = outStream };
+			return Fail(ErrorNo.OK);
+		}
+
+		protected int Open(string fileName, Stream outStream, Func<byte[]> source, string password, bool readOnly)
+		{
+			IWorkbook book;
+			try
+			{
+				book = WorkbookFactory.Create(new MemoryStream(source()), password, false);
+			}
+			catch (Exception e) when (e is FileNotFoundException || e is DirectoryNotFoundException)
+			{
+				return Fail(ErrorNo.FileNotFound);
+			}
+			catch (Exception)
+			{
+				return Fail(ErrorNo.InvalidFileFormat);
+			}
+			if (book.GetType() != NewBook().GetType())
+			{
+				return Fail(ErrorNo.InvalidFileFormat);
+			}
+			b = new BookInfo { Book = book, FileName = fileName ?? "", Stream = outStream, ReadOnly = readOnly };
+			return Fail(ErrorNo.OK);
+		}
+
+		private static byte[] ReadAll(Stream stream)
+		{
+			MemoryStream ms = new MemoryStream();
+			stream.CopyTo(ms);
+			return ms.ToArray();
+		}
+
+		public int OpenBook(string fileName, string templateName, string password = null) => Open(fileName, null, () => File.ReadAllBytes(templateName), password, false);
+		public int OpenBook(Stream outStream, string templateName, string password = null) => Open("", outStream, () => File.ReadAllBytes(templateName), password, false);
+		public int OpenBookEmbed(string fileName, byte[] bytes, string password = null) => Open(fileName, null, () => bytes, password, false);
+		public int OpenBookEmbed(string fileName, Stream sourceStream, string password = null) => Open(fileName, null, () => ReadAll(sourceStream), password, false);
+		public int OpenBookEmbed(Stream outStream, byte[] bytes, string password = null) => Open("", outStream, () => bytes, password, false);
+		public int OpenBookEmbed(Stream outStream, Stream sourceStream, string password = null) => Open("", outStream, () => ReadAll(sourceStream), password, false);
+		public int ReadBook(string fileName) => Open(fileName, null, () => File.ReadAllBytes(fileName), null, true);
+
+		public int OpenBookEx(string fileName, string templateName, out object bookInfo) => Ex(OpenBook(fileName, templateName), out bookInfo);
+		public int OpenBookEx(string fileName, string templateName, string password, out object bookInfo) => Ex(OpenBook(fileName, templateName, password), out bookInfo);
+		public int OpenBookEx(Stream outStream, string templateName, out object bookInfo) => Ex(OpenBook(outStream, templateName), out bookInfo);
+		public int OpenBookEx(Stream outStream, string templateName, string password, out object bookInfo) => Ex(OpenBook(outStream, templateName, password), out bookInfo);
+		public int OpenBookEmbedEx(string fileName, byte[] bytes, out object bookInfo) => Ex(OpenBookEmbed(fileName, bytes), out bookInfo);
+		public int OpenBookEmbedEx(string fileName, Stream sourceStream, out object bookInfo) => Ex(OpenBookEmbed(fileName, sourceStream), out bookInfo);
+		public int OpenBookEmbedEx(Stream outStream, byte[] bytes, out object bookInfo) => Ex(OpenBookEmbed(outStream, bytes), out bookInfo);
+		public int OpenBookEmbedEx(Stream outStream, Stream sourceStream, out object bookInfo) => Ex(OpenBookEmbed(outStream, sourceStream), out bookInfo);
+		public int OpenBookEmbedEx(string fileName, byte[] bytes, string password, out object bookInfo) => Ex(OpenBookEmbed(fileName, bytes, password), out bookInfo);
+		public int OpenBookEmbedEx(string fileName, Stream sourceStream, string password, out object bookInfo) => Ex(OpenBookEmbed(fileName, sourceStream, password), out bookInfo);
+		public int OpenBookEmbedEx(Stream outStream, byte[] bytes, string password, out object bookInfo) => Ex(OpenBookEmbed(outStream, bytes, password), out bookInfo);
+		public int OpenBookEmbedEx(Stream outStream, Stream sourceStream, string password, out object bookInfo) => Ex(OpenBookEmbed(outStream, sourceStream, password), out bookInfo);
+		public int ReadBookEx(string fileName, out object bookInfo) => Ex(ReadBook(fileName), out bookInfo);
+
+		/// <summary>Hands back the book that the call opened; it stays the current book.</summary>
+		protected int Ex(int result, out object bookInfo)
+		{
+			bookInfo = result == 0 ? b : null;
+			return result;
+		}
+
+		public void SelectBook(object bookInfo)
+		{
+			b = bookInfo as BookInfo;
+			Ok();
+		}
+
+		public void CloseBookEx(bool closeMode, object bookInfo)
+		{
+			BookInfo current = b;
+			b = bookInfo as BookInfo;
+			CloseBook(closeMode);
+			if (current != bookInfo)
+			{
+				b = current;
+			}
+		}
+
+		/// <summary>Writes the book to its file or stream (true) or discards it (false).</summary>
+		public void CloseBook(bool closeMode)
+		{
+			if (!Ok())
+			{
+				return;
+			}
+			try
+			{
+				if (closeMode && !b.ReadOnly)
+				{
+					BeforeWrite();
+					if (b.Stream != null)
+					{
+						Book.Write(b.Stream, true);
+					}
+					else
+					{
+						using (FileStream fs = File.Create(b.FileName))
+						{
+							Book.Write(fs, false);
+						}
+					}
+				}
+			}
+			catch (Exception)
+			{
+				ErrorNo = ErrorNo.FileWriteError;
+			}
+			b = null;
+		}
+
+		public string OpenFileName
+		{
+			get { return b == null ? "" : b.FileName; }
+		}
+
+		public bool IsStream
+		{
+			get { return b != null && b.Stream != null; }
+		}
+
+		/// <summary>Selects the current sheet; the selection stays where it was.</summary>
+		public int SheetNo
+		{
+			set
+			{
+				if (Ok() && (value < 0 || value >= Book.NumberOfSheets))
+				{
+					ErrorNo = ErrorNo.InvalidSheet;
+				}
+				else if (b != null)
+				{
+					b.SheetNo = value;
+				}
+			}
+		}
+
+		//=== Selection ===
+		public void Cell(string cell)
+		{
+			Cell(cell, 0, 0);
+		}
+
+		public void Cell(string cell, int cx, int cy)
+		{
+			int sx = 0, sy = 0, ex = 0, ey = 0, sFlg = 0, eFlg = 0;
+			if (!Ok())
+			{
+				return;
+			}
+			if (SharedA1toXYW(cell, ref sx, ref sy, ref ex, ref ey, ref sFlg, ref eFlg) || FindArea(cell, ref sx, ref sy, ref ex, ref ey))
+			{
+				Pos(sx + cx, sy + cy, ex + cx, ey + cy);
+			}
+		}
+
+		public void Pos(int sx, int sy)
+		{
+			Pos(sx, sy, sx, sy);
+		}
+
+		public void Pos(int sx, int sy, int ex, int ey)
+		{
+			if (!Ok())
+			{
+				return;
+			}
+			SpreadsheetVersion v = Book.SpreadsheetVersion;
+			if (Math.Min(Math.Min(sx, sy), Math.Min(ex, ey)) < 0 || Math.Max(sx, ex) > v.LastColumnIndex || Math.Max(sy, ey) > v.LastRowIndex)
+			{
+				ErrorNo = ErrorNo.InvalidAddress;
+				return;
+			}
+			b.Sx = Math.Min(sx, ex);
+			b.Sy = Math.Min(sy, ey);
+			b.Ex = Math.Max(sx, ex);
+			b.Ey = Math.Max(sy, ey);
+		}
+
+		public void GetCurrentPos(ref int x, ref int y)
+		{
+			if (Ok())
+			{
+				x = b.Sx;
+				y = b.Sy;
+			}
+		}
+
+		/// <summary>Parses "A1" or "A1:B2"; a flag has 1 when the column is relative and 2 when the row is ($ marks absolute).</summary>
+		protected static bool SharedA1toXYW(string a1, ref int sx, ref int sy, ref int ex, ref int ey, ref int sRelativFlg, ref int eRelativFlg)
+		{
+			Match m = Regex.Match(a1 ?? "", @"^(\$?)([A-Za-z]{1,3})(\$?)(\d{1,7})(?::(\$?)([A-Za-z]{1,3})(\$?)(\d{1,7}))?$");
+			if (!m.Success)
+			{
+				return false;
+			}
+			int start = m.Groups[5].Success ? 5 : 1;
+			sx = CellReference.ConvertColStringToIndex(m.Groups[2].Value);
+			sy = int.Parse(m.Groups[4].Value) - 1;
+			ex = CellReference.ConvertColStringToIndex(m.Groups[start + 1].Value);
+			ey = int.Parse(m.Groups[start + 3].Value) - 1;
+			sRelativFlg = (m.Groups[1].Value == "" ? 1 : 0) + (m.Groups[3].Value == "" ? 2 : 0);
+			eRelativFlg = (m.Groups[start].Value == "" ? 1 : 0) + (m.Groups[start + 2].Value == "" ? 2 : 0);
+			return true;
+		}
+
+		//=== Cells ===
+		protected ICell GetCell(ISheet sheet, int x, int y)
+		{
+			IRow row = sheet.GetRow(y) ?? sheet.CreateRow(y);
+			return row.GetCell(x) ?? row.CreateCell(x);
+		}
+
+		/// <summary>The selection's top-left cell, null when it does not exist.</summary>
+		protected ICell FindCell()
+		{
+			return Ok() ? Sheet.GetRow(b.Sy)?.GetCell(b.Sx) : null;
+		}
+
+		/// <summary>Acts on every cell of the selection.</summary>
+		protected void ForEach(Action<ICell> action)
+		{
+			if (!Ok())
+			{
+				return;
+			}
+			ISheet sheet = Sheet;
+			try
+			{
+				for (int y = b.Sy; y <= b.Ey; y++)
+				{
+					for (int x = b.Sx; x <= b.Ex; x++)
+					{
+						action(GetCell(sheet, x, y));
+					}
+				}
+			}
+			catch (Exception e) when (e is ArgumentException || e is FormulaParseException || e is InvalidCastException || e is FormatException)
+			{
+				ErrorNo = ErrorNo.InvalidArgument;
+			}
+		}
+
+		protected static void SetValue(ICell cell, object value)
+		{
+			if (cell.CellType == CellType.Formula)
+			{
+				cell.RemoveFormula();
+			}
+			if (value == null)
+			{
+				cell.SetBlank();
+			}
+			else if (value is string || value is char)
+			{
+				cell.SetCellValue(value.ToString());
+			}
+			else if (value is bool)
+			{
+				cell.SetCellValue((bool)value);
+			}
+			else if (value is DateTime)
+			{
+				cell.SetCellValue(((DateTime)value).ToOADate());
+			}
+			else
+			{
+				cell.SetCellValue(Convert.ToDouble(value, CultureInfo.InvariantCulture));
+			}
+		}
+
+		protected static object GetValue(ICell cell)
+		{
+			CellType type = cell == null ? CellType.Blank : cell.CellType == CellType.Formula ? cell.CachedFormulaResultType : cell.CellType;
+			switch (type)
+			{
+				case CellType.Numeric:
+					return cell.NumericCellValue;
+				case CellType.String:
+					return cell.StringCellValue;
+				case CellType.Boolean:
+					return cell.BooleanCellValue;
+				case CellType.Error:
+					return FormulaError.ForInt(cell.ErrorCellValue).String;
+				default:
+					return null;
+			}
+		}
+
+		public object Value
+		{
+			get { return GetValue(FindCell()); }
+			set { ForEach(c => SetValue(c, value)); }
+		}
+
+		public string Str
+		{
+			get { return Convert.ToString(Value, CultureInfo.InvariantCulture) ?? ""; }
+			set { Value = value; }
+		}
+
+		public int Long
+		{
+			get { return (int)Double; }
+			set { Value = value; }
+		}
+
+		public double Double
+		{
+			get { object v = Value; return v is double ? (double)v : 0; }
+			set { Value = value; }
+		}
+
+		public long Int64
+		{
+			get { return (long)Double; }
+			set { Value = value; }
+		}
+
+		/// <summary>The formula of the selection's top-left cell with its "=", or "".</summary>
+		public string Formula
+		{
+			get { ICell c = FindCell(); return c != null && c.CellType == CellType.Formula ? "=" + c.CellFormula : ""; }
+		}
+
+		/// <summary>Writes a formula and the answer that the book keeps for it until it is recalculated.</summary>
+		public void Func2(string function, object answer)
+		{
+			ForEach(c =>
+			{
+				c.SetCellFormula(function.TrimStart('='));
+				if (answer is string)
+				{
+					c.SetCellValue((string)answer);
+				}
+				else if (answer is bool)
+				{
+					c.SetCellValue((bool)answer);
+				}
+				else if (answer != null)
+				{
+					c.SetCellValue(answer is DateTime ? ((DateTime)answer).ToOADate() : Convert.ToDouble(answer, CultureInfo.InvariantCulture));
+				}
+			});
+		}
+
+		/// <summary>NPOI's CellType of the selection's top-left cell as a number (Blank when it does not exist).</summary>
+		public int DataType
+		{
+			get { ICell c = FindCell(); return (int)(c == null ? CellType.Blank : c.CellType); }
+		}
+
+		/// <summary>Writes a value with the book's cell format number attrNo.</summary>
+		public void Value2(object value, int attrNo)
+		{
+			if (Ok() && (attrNo < 0 || attrNo >= Book.NumCellStyles))
+			{
+				ErrorNo = ErrorNo.InvalidArgument;
+				return;
+			}
+			ForEach(c =>
+			{
+				SetValue(c, value);
+				c.CellStyle = Book.GetCellStyleAt(attrNo);
+			});
+		}
+
+		public void Str2(string value, int attrNo) => Value2(value, attrNo);
+		public void Long2(int value, int attrNo) => Value2(value, attrNo);
+		public void Double2(double value, int attrNo) => Value2(value, attrNo);
+		public void Int642(long value, int attrNo) => Value2(value, attrNo);
+
+		/// <summary>Clears the values of the selection.</summary>
+		public void Clear()
+		{
+			Clear(CellClearMode.Value);
+		}
+
+		public void Clear(CellClearMode cellClearMode)
+		{
+			ForEach(c =>
+			{
+				if (cellClearMode == CellClearMode.All)
+				{
+					c.Row.RemoveCell(c);
+				}
+				else if (cellClearMode == CellClearMode.Format)
+				{
+					c.CellStyle = Book.GetCellStyleAt(0);
+				}
+				else
+				{
+					c.SetBlank();
+				}
+			});
+		}
+
+		/// <summary>Remembers the area to paste: the given address, or the selection when it is "".</summary>
+		public void Copy(string cell)
+		{
+			int sx = 0, sy = 0, ex = 0, ey = 0, sFlg = 0, eFlg = 0;
+			if (!Ok())
+			{
+				return;
+			}
+			if (string.IsNullOrEmpty(cell))
+			{
+				sx = b.Sx; sy = b.Sy; ex = b.Ex; ey = b.Ey;
+			}
+			else if (!SharedA1toXYW(cell, ref sx, ref sy, ref ex, ref ey, ref sFlg, ref eFlg) && !FindArea(cell, ref sx, ref sy, ref ex, ref ey))
+			{
+				return;
+			}
+			b.ClipSheet = Sheet;
+			b.ClipSx = Math.Min(sx, ex); b.ClipSy = Math.Min(sy, ey);
+			b.ClipEx = Math.Max(sx, ex); b.ClipEy = Math.Max(sy, ey);
+		}
+
+		/// <summary>Pastes the copied area's values and formats at the selection's top-left cell.</summary>
+		public void Paste()
+		{
+			if (!Ok() || b.ClipSheet == null)
+			{
+				ErrorNo = ErrorNo.InvalidArgument;
+				return;
+			}
+			CopyArea(b.ClipSheet, b.ClipSx, b.ClipSy, b.ClipEx, b.ClipEy, Sheet, b.Sx, b.Sy);
+		}
+
+		/// <summary>Copies an area cell by cell, in the order that keeps an overlapping source intact.</summary>
+		protected void CopyArea(ISheet src, int sx, int sy, int ex, int ey, ISheet dst, int dx, int dy)
+		{
+			bool down = dy > sy, right = dx > sx;
+			for (int i = 0; i <= ey - sy; i++)
+			{
+				int y = down ? ey - i : sy + i;
+				for (int j = 0; j <= ex - sx; j++)
+				{
+					int x = right ? ex - j : sx + j;
+					ICell from = src.GetRow(y)?.GetCell(x);
+					if (from != null)
+					{
+						CopyCell(from, GetCell(dst, x - sx + dx, y - sy + dy));
+					}
+					else
+					{
+						ICell to = dst.GetRow(y - sy + dy)?.GetCell(x - sx + dx);
+						to?.Row.RemoveCell(to);
+					}
+				}
+			}
+		}
+
+		/// <summary>Copies a cell's value, formula and format within one book.</summary>
+		protected static void CopyCell(ICell from, ICell to)
+		{
+			to.CellStyle = from.CellStyle;
+			switch (from.CellType)
+			{
+				case CellType.Formula:
+					to.SetCellFormula(from.CellFormula);
+					break;
+				case CellType.Numeric:
+					SetValue(to, from.NumericCellValue);
+					break;
+				case CellType.String:
+					SetValue(to, from.StringCellValue);
+					break;
+				case CellType.Boolean:
+					SetValue(to, from.BooleanCellValue);
+					break;
+				case CellType.Error:
+					to.SetCellErrorValue(from.ErrorCellValue);
+					break;
+				default:
+					to.SetBlank();
+					break;
+			}
+		}
+	}
+}
