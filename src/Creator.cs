@@ -114,7 +114,14 @@ namespace JalvoRia.ExcelCreator
 		public int OpenBookEmbedEx(Stream outStream, byte[] bytes, string password, out object bookInfo) => For(bytes).OpenBookEmbedEx(outStream, bytes, password, out bookInfo);
 		public int OpenBookEmbedEx(Stream outStream, Stream sourceStream, string password, out object bookInfo) => core.OpenBookEmbedEx(outStream, Read(sourceStream), password, out bookInfo);
 		public void SelectBook(object bookInfo) => For(FileTypeOf(bookInfo)).SelectBook(bookInfo);
-		public void CloseBookEx(bool closeMode, object bookInfo) => For(FileTypeOf(bookInfo)).CloseBookEx(closeMode, bookInfo);
+
+		/// <summary>Closes that book; the current book stays current.</summary>
+		public void CloseBookEx(bool closeMode, object bookInfo)
+		{
+			ExcelFileType current = core.ExcelFileType;
+			For(FileTypeOf(bookInfo)).CloseBookEx(closeMode, bookInfo);
+			core.ExcelFileType = current;
+		}
 
 		private ExcelFileType FileTypeOf(object bookInfo)
 		{

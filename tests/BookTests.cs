@@ -126,4 +126,15 @@ public class BookTests
 		Assert.Equal(ErrorNo.InvalidAddress, c.ErrorNo);
 		c.CloseBook(false);
 	}
+
+	[Fact]
+	public void PdfOptionSettingsLandOnTheCreator()
+	{
+		using Creator c = new Creator();
+		c.PdfOption.Title = "Report";
+		c.PdfOption.Permit = PdfPermit.Print | PdfPermit.Copy;
+		c.PdfOption.ReCalcValue = true;
+		Assert.Equal(("Report", PdfPermit.Print | PdfPermit.Copy), (c.PdfTitle, c.PdfPermit));
+		Assert.True(c.PdfOption.ReCalcValue);
+	}
 }

@@ -378,10 +378,25 @@ namespace JalvoRia.ExcelCreator
 			}
 		}
 
+		/// <summary>A string that starts with "=" is written as a formula.</summary>
 		public object Value
 		{
 			get { return GetValue(FindCell()); }
-			set { ForEach(c => SetValue(c, value)); }
+			set
+			{
+				string text = value as string;
+				ForEach(c =>
+				{
+					if (text != null && text.Length > 1 && text[0] == '=')
+					{
+						c.SetCellFormula(text.Substring(1));
+					}
+					else
+					{
+						SetValue(c, value);
+					}
+				});
+			}
 		}
 
 		public string Str
