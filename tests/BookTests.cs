@@ -75,11 +75,13 @@ public class BookTests
 
 		string output = T.File(ext);
 		Assert.Equal(0, c.OpenBook(output, template));
+		Assert.Equal((output, false), (c.OpenFileName, c.IsStream));
 		c.Cell("B2").Value = "filled";
 		c.CloseBook(true);
 
 		MemoryStream ms = new MemoryStream();
 		Assert.Equal(0, c.OpenBookEmbed(ms, File.ReadAllBytes(output)));
+		Assert.True(c.IsStream);
 		c.Cell("C3").Value = 3;
 		c.CloseBook(true);
 
