@@ -5,6 +5,7 @@ namespace JalvoRia.ExcelCreator
 	using System.Data;
 	using System.Drawing;
 	using System.Linq;
+	using System.Text.RegularExpressions;
 	using NPOI.SS.UserModel;
 	using NPOI.SS.Util;
 
@@ -14,7 +15,7 @@ namespace JalvoRia.ExcelCreator
 		public VarNameMode VarNameMode { get; set; }
 		public VarInsertMode VarInsertMode { get; set; }
 
-		/// <summary>The area of a defined name (switching to its sheet) or template variable; sets ErrorNo when there is none.</summary>
+		/// <summary>The area of a template variable or defined name (switching to its sheet); text that can be neither is an InvalidAddress.</summary>
 		protected bool FindArea(string text, ref int sx, ref int sy, ref int ex, ref int ey)
 		{
 			text = text ?? "";
@@ -24,6 +25,11 @@ namespace JalvoRia.ExcelCreator
 				sx = ex = p.X;
 				sy = ey = p.Y;
 				return p.X >= 0;
+			}
+			if (!Regex.IsMatch(text, @"^[\p{L}_\\][\p{L}\p{N}_.\\]*$"))
+			{
+				ErrorNo = ErrorNo.InvalidAddress;
+				return false;
 			}
 			IName n = FindName(text, 0);
 			List<(int Sheet, Rectangle Area)> areas = n == null ? null : NameAreas(n);
