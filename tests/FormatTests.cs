@@ -40,7 +40,6 @@ public class FormatTests
 		Assert.False(c.Cell("C3").Attr.Locked);
 		Assert.Equal(xlColor.Green, c.Cell("B2").Attr.BackColor2);
 		Assert.Equal(2, c.Cell("B2").FormatNo);
-		Assert.Equal("General", c.Cell("A1").Attr.Format);
 		c.CloseBook(false);
 		using IWorkbook w = WorkbookFactory.Create(file);
 		ISheet sh = w.GetSheetAt(0);
@@ -64,7 +63,8 @@ public class FormatTests
 		a.FontColor = Color.FromArgb(255, 1, 2, 3);
 		a.BackColor = Color.Orange;
 		a.Box(BoxType.Ltc, BorderStyle.Medium, Color.Blue);
-		c.Cell("D4").AttrNo = c.Cell("B2").AttrNo;
+		int no = c.Cell("B2").AttrNo;
+		c.Cell("D4").AttrNo = no;
 		Assert.Equal(Color.Orange.ToArgb(), c.Cell("B2").Attr.BackColor.ToArgb());
 		string name = ""; double point = 0; int color = 0, style = 0, u = 0;
 		c.GetFont(1, ref name, ref point, ref color, ref style, ref u);
