@@ -1,49 +1,366 @@
 namespace JalvoRia.ExcelCreator
 {
 	using System;
+	using System.Collections.Generic;
+	using System.Linq;
+	using NPOI.HSSF.UserModel;
+	using NPOI.SS;
+	using NPOI.SS.Formula;
+	using NPOI.SS.Formula.PTG;
+	using NPOI.SS.UserModel;
+	using NPOI.SS.Util;
+	using NPOI.XSSF.UserModel;
 
 	internal abstract partial class NpoiCore
 	{
-		public void RowDelete(int sy, int count) => throw new NotImplementedException();
-		public void RowClear(int sy, int count) => throw new NotImplementedException();
-		public void RowInsert(int sy, int count) => throw new NotImplementedException();
-		public void RowCopy(int sy, int dy) => throw new NotImplementedException();
-		public void RowPaste(int dy) => throw new NotImplementedException();
-		public void ColumnDelete(int sx, int count) => throw new NotImplementedException();
-		public void ColumnClear(int sx, int count) => throw new NotImplementedException();
-		public void ColumnInsert(int sx, int count) => throw new NotImplementedException();
-		public void ColumnCopy(int sx, int dx) => throw new NotImplementedException();
-		public void ColumnPaste(int dx) => throw new NotImplementedException();
-		public void RowCopyEx(int sheetNo, int sy, int dy, int count) => throw new NotImplementedException();
-		public void GetBreakCount(ref int vCount, ref int hCount) => throw new NotImplementedException();
-		public string SheetName2(int sheetNo) => throw new NotImplementedException();
-		public int SheetNo2(string sheetName) => throw new NotImplementedException();
-		public string SheetName { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		public void AddSheet(int sheetCount, int insertPosition) => throw new NotImplementedException();
-		public void DeleteSheet(int sheetNo, int deleteCount) => throw new NotImplementedException();
-		public void CopySheet(int sheetNo, int insertPosition, string sheetName) => throw new NotImplementedException();
-		public int SheetCount { get { throw new NotImplementedException(); } }
-		public int ActiveSheet { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		public bool ModeGrid { set { throw new NotImplementedException(); } }
-		public int Zoom { set { throw new NotImplementedException(); } }
-		public bool IsVisibleSheet { get { throw new NotImplementedException(); } }
-		public bool IsProtectedSheet { get { throw new NotImplementedException(); } }
-		public bool TabSelected { set { throw new NotImplementedException(); } }
-		public void Activate() => throw new NotImplementedException();
-		public double ColWidth { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		public double RowHeight { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		public bool Break { set { throw new NotImplementedException(); } }
+		/// <summary>The row (0) and column (1) that RowCopy/ColumnCopy(s, -1) remember, kept in step with inserts and deletes.</summary>
+		private readonly ISheet[] clip = new ISheet[2];
+		private readonly int[] clipAt = new int[2];
+
+		public void RowInsert(int sy, int count) => Shift(0, sy, count);
+		public void RowDelete(int sy, int count) => Shift(0, sy + count, -count);
+		public void RowClear(int sy, int count) => Try(() => Remove(Sheet, 0, sy, int.MaxValue, sy + count - 1));
+		public void RowCopy(int sy, int dy) => Copy(0, sy, dy);
+		public void RowPaste(int dy) => Paste(0, dy);
+		public void ColumnInsert(int sx, int count) => Shift(1, sx, count);
+		public void ColumnDelete(int sx, int count) => Shift(1, sx + count, -count);
+		public void ColumnClear(int sx, int count) => Try(() => Remove(Sheet, sx, 0, sx + count - 1, int.MaxValue));
+		public void ColumnCopy(int sx, int dx) => Copy(1, sx, dx);
+		public void ColumnPaste(int dx) => Paste(1, dx);
+
+		public void RowCopyEx(int sheetNo, int sy, int dy, int count) => Try(() =>
+		{
+			for (int j = 0; j < count; j++)
+			{
+				int i = dy > sy ? count - 1 - j : j;
+				CopyLine(Book.GetSheetAt(sheetNo), 0, sy + i, dy + i);
+			}
+		}, sheetNo);
+
+		private void Copy(int k, int s, int d) => Try(() =>
+		{
+			if (d >= 0)
+			{
+				CopyLine(Sheet, k, s, d);
+			}
+			else
+			{
+				clip[k] = Sheet;
+				clipAt[k] = s;
+			}
+		});
+
+		private void Paste(int k, int d) => Try(() => CopyLine(clip[k] ?? throw new ArgumentException("nothing copied"), k, clipAt[k], d));
+
+		/// <summary>Where line x goes when the lines from first on move by n (n &lt; 0 deletes the -n lines before first: -1).</summary>
+		protected static int Map(int x, int first, int n) => x >= first ? x + n : n < 0 && x >= first + n ? -1 : x;
+
+		/// <summary>The span f..l after the move; a deleted end shrinks to the lines that are left.</summary>
+		protected static (int, int) Span(int f, int l, int first, int n)
+		{
+			int a = Map(f, first, n), z = Map(l, first, n);
+			return (a < 0 ? first + n : a, z < 0 ? first + n - 1 : z);
+		}
+
+		/// <summary>Moves the rows (k = 0) or columns (k = 1) from first on by n with their formats, heights or widths and merges; formulas follow.</summary>
+		protected void Shift(int k, int first, int n) => Try(() =>
+		{
+			ISheet sh = Sheet;
+			SpreadsheetVersion v = Book.SpreadsheetVersion;
+			if (k == 0)
+			{
+				for (int y = first + Math.Min(n, 0); y < first; y++)
+				{
+					IRow r = sh.GetRow(y);
+					if (r != null)
+					{
+						sh.RemoveRow(r);
+					}
+				}
+				sh.ShiftRows(first, Math.Max(sh.LastRowNum, first), n, true, false);
+			}
+			else
+			{
+				int last = Math.Min(Math.Max(255, sh.Cast<IRow>().Select(r => r.LastCellNum - 1).DefaultIfEmpty().Max()), v.LastColumnIndex - Math.Max(n, 0));
+				CopyArea(sh, first, 0, last, sh.LastRowNum, sh, first + n, 0);
+				Remove(sh, n > 0 ? first : last + n + 1, 0, n > 0 ? first + n - 1 : last, int.MaxValue);
+				for (int i = 0; i <= last - first; i++)
+				{
+					int x = n > 0 ? last - i : first + i;
+					double w = sh.GetColumnWidth(x);
+					if (sh.GetColumnWidth(x + n) != w)
+					{
+						sh.SetColumnWidth(x + n, w);
+					}
+				}
+				Adjust(sh, ix => FormulaShifter.CreateForColumnShift(ix, sh.SheetName, first, last, n, v), Enumerable.Range(0, Book.NumberOfSheets).SelectMany(i => Cells(Book.GetSheetAt(i))));
+				for (int i = sh.NumMergedRegions - 1; i >= 0; i--)
+				{
+					CellRangeAddress r = sh.GetMergedRegion(i);
+					(int f, int l) = Span(r.FirstColumn, r.LastColumn, first, n);
+					if (f != r.FirstColumn || l != r.LastColumn)
+					{
+						sh.RemoveMergedRegion(i);
+						if (f < l || f == l && r.FirstRow < r.LastRow)
+						{
+							sh.AddMergedRegionUnsafe(new CellRangeAddress(r.FirstRow, r.LastRow, f, l));
+						}
+					}
+				}
+			}
+			if (clip[k] == sh && (clipAt[k] = Map(clipAt[k], first, n)) < 0)
+			{
+				clip[k] = null;
+			}
+		});
+
+		/// <summary>Copies row or column s of src over line d of the current sheet: cells, formulas (moved along), height or width, merges.</summary>
+		private void CopyLine(ISheet src, int k, int s, int d)
+		{
+			ISheet dst = Sheet;
+			SpreadsheetVersion v = Book.SpreadsheetVersion;
+			if (k == 0)
+			{
+				CopyArea(src, 0, s, Math.Max(src.GetRow(s)?.LastCellNum ?? 0, dst.GetRow(d)?.LastCellNum ?? 0) - 1, s, dst, 0, d);
+				if (src.GetRow(s) != null)
+				{
+					(dst.GetRow(d) ?? dst.CreateRow(d)).Height = src.GetRow(s).Height;
+				}
+			}
+			else
+			{
+				CopyArea(src, s, 0, s, Math.Max(src.LastRowNum, dst.LastRowNum), dst, d, 0);
+				dst.SetColumnWidth(d, src.GetColumnWidth(s));
+			}
+			Func<int, FormulaShifter> make = ix => k == 0 ? FormulaShifter.CreateForRowCopy(ix, dst.SheetName, s, s, d - s, v) : FormulaShifter.CreateForColumnCopy(ix, dst.SheetName, s, s, d - s, v);
+			Adjust(dst, make, Cells(dst).Where(c => (k == 0 ? c.RowIndex : c.ColumnIndex) == d));
+			Func<CellRangeAddress, int, bool> inLine = (r, i) => k == 0 ? r.FirstRow == i && r.LastRow == i : r.FirstColumn == i && r.LastColumn == i;
+			List<CellRangeAddress> merges = src.MergedRegions.Where(r => inLine(r, s)).ToList();
+			for (int i = dst.NumMergedRegions - 1; i >= 0; i--)
+			{
+				if (inLine(dst.GetMergedRegion(i), d))
+				{
+					dst.RemoveMergedRegion(i);
+				}
+			}
+			foreach (CellRangeAddress r in merges)
+			{
+				dst.AddMergedRegionUnsafe(k == 0 ? new CellRangeAddress(d, d, r.FirstColumn, r.LastColumn) : new CellRangeAddress(r.FirstRow, r.LastRow, d, d));
+			}
+		}
+
+		private static IEnumerable<ICell> Cells(ISheet sh) => sh.Cast<IRow>().SelectMany(r => r.Cells);
+
+		private static void Remove(ISheet sh, int sx, int sy, int ex, int ey)
+		{
+			foreach (ICell c in Cells(sh).Where(c => c.RowIndex >= sy && c.RowIndex <= ey && c.ColumnIndex >= sx && c.ColumnIndex <= ex).ToList())
+			{
+				c.Row.RemoveCell(c);
+			}
+		}
+
+		/// <summary>Rewrites the cells' formulas through a shifter made for the sheet's external index.</summary>
+		private void Adjust(ISheet sh, Func<int, FormulaShifter> make, IEnumerable<ICell> cells)
+		{
+			IFormulaParsingWorkbook w = Book is HSSFWorkbook ? HSSFEvaluationWorkbook.Create(Book) : XSSFEvaluationWorkbook.Create(Book);
+			FormulaShifter fs = make(w.GetExternalSheetIndex(sh.SheetName));
+			foreach (ICell c in cells.Where(c => c.CellType == CellType.Formula).ToList())
+			{
+				Ptg[] p = FormulaParser.Parse(c.CellFormula, w, FormulaType.Cell, Book.GetSheetIndex(c.Sheet), c.RowIndex);
+				if (fs.AdjustFormula(p, w.GetExternalSheetIndex(c.Sheet.SheetName)))
+				{
+					c.SetCellFormula(FormulaRenderer.ToFormulaString((IFormulaRenderingWorkbook)w, p));
+				}
+			}
+		}
+
+		/// <summary>Starts a call on sheet no (InvalidSheet when missing) and answers get(); NPOI's refusals set InvalidArgument.</summary>
+		private T Get<T>(Func<T> get, T none, int no = 0)
+		{
+			if (!Ok())
+			{
+				return none;
+			}
+			if (no < 0 || no >= Book.NumberOfSheets)
+			{
+				ErrorNo = ErrorNo.InvalidSheet;
+				return none;
+			}
+			try
+			{
+				return get();
+			}
+			catch (Exception e) when (e is ArgumentException || e is InvalidOperationException || e is FormulaParseException)
+			{
+				ErrorNo = ErrorNo.InvalidArgument;
+				return none;
+			}
+		}
+
+		private void Try(Action action, int no = 0) => Get(() => { action(); return 0; }, 0, no);
+
+		/// <summary>Runs a sheet operation and keeps b.SheetNo on the same sheet, or on the nearest one when it is gone.</summary>
+		private void Keep(Action action)
+		{
+			ISheet cur = Sheet;
+			try
+			{
+				action();
+			}
+			finally
+			{
+				int i = Book.GetSheetIndex(cur);
+				b.SheetNo = i >= 0 ? i : Math.Min(b.SheetNo, Book.NumberOfSheets - 1);
+			}
+		}
+
+		private void Select(int no)
+		{
+			Book.SetActiveSheet(no);
+			Book.SetSelectedTab(no);
+		}
+
+		public void GetBreakCount(ref int vCount, ref int hCount)
+		{
+			if (Ok())
+			{
+				vCount = Sheet.ColumnBreaks.Length;
+				hCount = Sheet.RowBreaks.Length;
+			}
+		}
+
+		public string SheetName2(int sheetNo) => Get(() => Book.GetSheetName(sheetNo), "", sheetNo);
+
+		public int SheetNo2(string sheetName) => Get(() =>
+		{
+			int i = Book.GetSheetIndex(sheetName);
+			ErrorNo = i < 0 ? ErrorNo.InvalidSheet : ErrorNo.OK;
+			return i;
+		}, -1);
+
+		public string SheetName
+		{
+			get { return Get(() => Sheet.SheetName, ""); }
+			set { Try(() => Book.SetSheetName(b.SheetNo, value)); }
+		}
+
+		/// <summary>Inserts sheetCount new sheets "SheetN" at insertPosition (appends when it is outside).</summary>
+		public void AddSheet(int sheetCount, int insertPosition) => Try(() => Keep(() =>
+		{
+			int at = insertPosition < 0 || insertPosition > Book.NumberOfSheets ? Book.NumberOfSheets : insertPosition;
+			for (int i = 0, n = 1; i < sheetCount; i++)
+			{
+				while (Book.GetSheetIndex("Sheet" + n) >= 0)
+				{
+					n++;
+				}
+				Book.CreateSheet("Sheet" + n);
+				Book.SetSheetOrder("Sheet" + n, at + i);
+			}
+		}));
+
+		/// <summary>Deletes deleteCount sheets from sheetNo on; the book keeps at least one.</summary>
+		public void DeleteSheet(int sheetNo, int deleteCount) => Try(() => Keep(() =>
+		{
+			for (int i = 0; i < deleteCount && sheetNo < Book.NumberOfSheets && Book.NumberOfSheets > 1; i++)
+			{
+				Book.RemoveSheetAt(sheetNo);
+			}
+		}), sheetNo);
+
+		public void CopySheet(int sheetNo, int insertPosition, string sheetName) => Try(() => Keep(() =>
+		{
+			int at = Book.GetSheetIndex(Book.CloneSheet(sheetNo));
+			try
+			{
+				if (!string.IsNullOrEmpty(sheetName))
+				{
+					Book.SetSheetName(at, sheetName);
+				}
+			}
+			catch (ArgumentException)
+			{
+				Book.RemoveSheetAt(at);
+				throw;
+			}
+			Book.SetSheetOrder(Book.GetSheetName(at), insertPosition < 0 || insertPosition > at ? at : insertPosition);
+		}), sheetNo);
+
+		public int SheetCount => Get(() => Book.NumberOfSheets, 0);
+
+		public int ActiveSheet
+		{
+			get { return Get(() => Book.ActiveSheetIndex, 0); }
+			set { Try(() => Select(value), value); }
+		}
+
+		public void Activate() => Try(() => Select(b.SheetNo));
+		public bool ModeGrid { set { Try(() => Sheet.DisplayGridlines = value); } }
+		public int Zoom { set { Try(() => Sheet.SetZoom(value)); } }
+		public bool IsVisibleSheet => Get(() => !Book.IsSheetHidden(b.SheetNo) && !Book.IsSheetVeryHidden(b.SheetNo), false);
+		public bool IsProtectedSheet => Get(() => Sheet.Protect, false);
+		public bool TabSelected { set { Try(() => Sheet.IsSelected = value); } }
+
+		/// <summary>Column width in characters: of the selection's first column; set on every selected column.</summary>
+		public double ColWidth
+		{
+			get { return Get(() => Sheet.GetColumnWidth(b.Sx) / 256.0, 0); }
+			set { Try(() => { for (int x = b.Sx; x <= b.Ex; x++) Sheet.SetColumnWidth(x, value * 256); }); }
+		}
+
+		/// <summary>Row height in points: of the selection's first row; set on every selected row.</summary>
+		public double RowHeight
+		{
+			get { return Get(() => (double)(Sheet.GetRow(b.Sy)?.HeightInPoints ?? Sheet.DefaultRowHeightInPoints), 0); }
+			set { Try(() => { for (int y = b.Sy; y <= b.Ey; y++) (Sheet.GetRow(y) ?? Sheet.CreateRow(y)).HeightInPoints = (float)value; }); }
+		}
+
+		/// <summary>Puts (true) or removes (false) the page break above the selection's first row.</summary>
+		public bool Break
+		{
+			set
+			{
+				Try(() =>
+				{
+					if (value)
+					{
+						Sheet.SetRowBreak(b.Sy - 1);
+					}
+					else
+					{
+						Sheet.RemoveRowBreak(b.Sy - 1);
+					}
+				});
+			}
+		}
 	}
 }
 
 namespace JalvoRia.ExcelCreator.Xlsx
 {
-	using System;
+	using NPOI.SS;
+	using NPOI.SS.Util;
+	using NPOI.XSSF.UserModel;
 
 	internal partial class XlsxCore
 	{
-		public void TableRowInsert(int sy, int count) => throw new NotImplementedException();
-		public void TableRowDelete(int sy, int count) => throw new NotImplementedException();
+		public void TableRowInsert(int sy, int count) => TableRows(sy, count);
+		public void TableRowDelete(int sy, int count) => TableRows(sy + count, -count);
+
+		/// <summary>Moves the rows like RowInsert/RowDelete and grows or shrinks the sheet's tables (and their autofilters) with them.</summary>
+		private void TableRows(int first, int n)
+		{
+			Shift(0, first, n);
+			if (ErrorNo != ErrorNo.OK)
+			{
+				return;
+			}
+			foreach (XSSFTable t in ((XSSFSheet)Sheet).GetTables())
+			{
+				(int s, int e) = Span(t.StartRowIndex, t.EndRowIndex, first, n);
+				t.SetCellReferences(new AreaReference(new CellReference(s, t.StartColIndex), new CellReference(e, t.EndColIndex), SpreadsheetVersion.EXCEL2007));
+			}
+		}
 	}
 }
 
