@@ -10,8 +10,8 @@ using Xunit;
 
 public class SheetTests
 {
-	/// <summary>Writes a template built with NPOI: line i of sheet "S" holds "v{i+1}" in A or row 1, line 1 a "0.00" B2/A2 cell merged with the next, a formula at line 4.</summary>
-	static string Tpl(string ext, bool rows, Action<IWorkbook, ISheet> more = null)
+	/// <summary>An NPOI-built template: rows (or columns) "v1".."v4", line 1 styled, merged and sized, a formula on line 4.</summary>
+	static string Tpl(string ext, bool rows, Action<ISheet> more = null)
 	{
 		IWorkbook wb = ext == ".xls" ? new HSSFWorkbook() : new XSSFWorkbook();
 		ISheet s = wb.CreateSheet("S");
@@ -25,7 +25,7 @@ public class SheetTests
 		s.AddMergedRegion(rows ? new CellRangeAddress(1, 1, 1, 2) : new CellRangeAddress(1, 2, 1, 1));
 		Cell(s, rows, 4, 3).SetCellFormula(rows ? "A2" : "B1");
 		if (rows) s.GetRow(1).HeightInPoints = 30; else s.SetColumnWidth(1, 20 * 256);
-		more?.Invoke(wb, s);
+		more?.Invoke(s);
 		string file = T.File(ext);
 		using (FileStream fs = File.Create(file)) wb.Write(fs, false);
 		return file;
@@ -45,7 +45,7 @@ public class SheetTests
 	[InlineData(".xls", true)]
 	[InlineData(".xlsx", false)]
 	[InlineData(".xls", false)]
-	public void LinesAreInsertedCopiedDeletedAndClearedWithFormatsMergesAndFormulas(string ext, bool rows)
+	public void LinesMoveWithFormatsMergesAndFormulas(string ext, bool rows)
 	{
 		using Creator c = new Creator();
 		string file = T.File(ext);
@@ -65,13 +65,77 @@ public class SheetTests
 	[Fact]
 	public void TableGrowsAndShrinksWithItsRows()
 	{
-		string tpl = Tpl(".xlsx", true, (wb, s) => ((XSSFSheet)s).CreateTable().SetCellReferences(new AreaReference("A1:B4", SpreadsheetVersion.EXCEL2007)));
 		using Creator c = new Creator();
 		string file = T.File(".xlsx");
-		Assert.Equal(0, c.OpenBook(file, tpl));
+		Assert.Equal(0, c.OpenBook(file, Tpl(".xlsx", true, s => ((XSSFSheet)s).CreateTable().SetCellReferences(new AreaReference("A1:B4", SpreadsheetVersion.EXCEL2007)))));
 		c.TableRowInsert(2, 2);
 		c.TableRowDelete(1);
-		XSSFTable t = ((XSSFSheet)Reopen(c, file).GetSheetAt(0)).GetTables()[0];
-		Assert.Equal("A1:B5", t.GetCTTable().@ref);
+		Assert.Equal("A1:B5", ((XSSFSheet)Reopen(c, file).GetSheetAt(0)).GetTables()[0].GetCTTable().@ref);
+	}
+
+	[Theory]
+	[InlineData(".xlsx")]
+	[InlineData(".xls")]
+	public void SheetsAreAddedCopiedRenamedAndDeletedInOrder(string ext)
+	{
+		using Creator c = new Creator();
+		string file = T.Create(c, ext, 2);
+		c.SheetNo = 1;
+		c.AddSheet(2, 0);
+		c.SheetName = "Two";
+		c.CopySheet(0, 1, "Copy");
+		c.DeleteSheet(2, 2);
+		Assert.Equal("Two", c.SheetName);
+		c.ActiveSheet = 1;
+		c.ModeGrid = false;
+		Assert.Equal(-1, c.SheetNo2("x"));
+		Assert.Equal(ErrorNo.InvalidSheet, c.ErrorNo);
+		IWorkbook wb = Reopen(c, file);
+		Assert.Equal((3, "Sheet3", "Copy", "Two"), (wb.NumberOfSheets, wb.GetSheetName(0), wb.GetSheetName(1), wb.GetSheetName(2)));
+		Assert.Equal(1, wb.ActiveSheetIndex);
+		Assert.False(wb.GetSheetAt(2).DisplayGridlines);
+	}
+
+	[Theory]
+	[InlineData(".xlsx")]
+	[InlineData(".xls")]
+	public void HeightsWidthsBreaksAndRowCopyExReadBack(string ext)
+	{
+		using Creator c = new Creator();
+		string file = T.Create(c, ext, 2);
+		c.Cell("A2:B3").RowHeight = 25;
+		c.Cell("B1:C1").ColWidth = 12;
+		c.Cell("A5").Break = true;
+		c.Cell("A8").Break = true;
+		c.Cell("A8").Break = false;
+		c.Cell("A1").Value = "from";
+		c.SheetNo = 1;
+		c.RowCopyEx(0, 0, 3, 2);
+		c.CloseBook(true);
+		Assert.Equal(0, c.ReadBook(file));
+		int v = 9, h = 0;
+		c.GetBreakCount(ref v, ref h);
+		Assert.Equal((0, 1), (v, h));
+		Assert.Equal((25.0, 12.0), (c.Cell("A3").RowHeight, c.Cell("C1").ColWidth));
+		c.SheetNo = 1;
+		Assert.Equal(("from", 25.0), (c.Cell("A4").Str, c.Cell("A5").RowHeight));
+	}
+
+	[Fact]
+	public void ErrorsAreReported()
+	{
+		using Creator c = new Creator();
+		c.AddSheet(1, 0);
+		Assert.Equal(ErrorNo.NoOpenBook, c.ErrorNo);
+		T.Create(c, ".xlsx");
+		c.RowCopy(0);
+		c.RowDelete(0);
+		c.RowPaste(1);
+		Assert.Equal(ErrorNo.InvalidArgument, c.ErrorNo);
+		c.CopySheet(0, 0, "Sheet1");
+		Assert.Equal((ErrorNo.InvalidArgument, 1), (c.ErrorNo, c.SheetCount));
+		c.DeleteSheet(3, 1);
+		Assert.Equal(ErrorNo.InvalidSheet, c.ErrorNo);
+		c.CloseBook(false);
 	}
 }

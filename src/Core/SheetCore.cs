@@ -166,10 +166,17 @@ namespace JalvoRia.ExcelCreator
 			FormulaShifter fs = make(w.GetExternalSheetIndex(sh.SheetName));
 			foreach (ICell c in cells.Where(c => c.CellType == CellType.Formula).ToList())
 			{
-				Ptg[] p = FormulaParser.Parse(c.CellFormula, w, FormulaType.Cell, Book.GetSheetIndex(c.Sheet), c.RowIndex);
-				if (fs.AdjustFormula(p, w.GetExternalSheetIndex(c.Sheet.SheetName)))
+				try
 				{
-					c.SetCellFormula(FormulaRenderer.ToFormulaString((IFormulaRenderingWorkbook)w, p));
+					Ptg[] p = FormulaParser.Parse(c.CellFormula, w, FormulaType.Cell, Book.GetSheetIndex(c.Sheet), c.RowIndex);
+					if (fs.AdjustFormula(p, w.GetExternalSheetIndex(c.Sheet.SheetName)))
+					{
+						c.SetCellFormula(FormulaRenderer.ToFormulaString((IFormulaRenderingWorkbook)w, p));
+					}
+				}
+				catch (FormulaParseException)
+				{
+					// a formula that NPOI cannot parse (external book, unknown function) is left as it is
 				}
 			}
 		}
@@ -315,18 +322,18 @@ namespace JalvoRia.ExcelCreator
 			set { Try(() => { for (int y = b.Sy; y <= b.Ey; y++) (Sheet.GetRow(y) ?? Sheet.CreateRow(y)).HeightInPoints = (float)value; }); }
 		}
 
-		/// <summary>Puts (true) or removes (false) the page break above the selection's first row.</summary>
+		/// <summary>Puts (true) or removes (false) the page break above the selection's first row (row 0 has none above it).</summary>
 		public bool Break
 		{
 			set
 			{
 				Try(() =>
 				{
-					if (value)
+					if (value && b.Sy > 0)
 					{
 						Sheet.SetRowBreak(b.Sy - 1);
 					}
-					else
+					else if (b.Sy > 0)
 					{
 						Sheet.RemoveRowBreak(b.Sy - 1);
 					}
