@@ -44,7 +44,7 @@ public class DrawTests
 		IClientAnchor[] a = s.Select(x => (IClientAnchor)(x is XSSFShape xs ? xs.GetAnchor() : x.Anchor)).ToArray();
 		Assert.Equal(new[] { 1, 1, 3, 3 }, new[] { a[0].Col1, a[0].Row1, a[0].Col2, a[0].Row2 });
 		Assert.Equal(new[] { 4, 2, 5, 3 }, new[] { a[1].Col1, a[1].Row1, a[1].Col2, a[1].Row2 });
-		Assert.Equal(new[] { 6, 1 }, new[] { a[2].Col1, a[2].Row1 });
+		Assert.Equal(new[] { 6, 1, 9, 3 }, new[] { a[2].Col1, a[2].Row1, a[2].Col2, a[2].Row2 });
 		Assert.Equal(new[] { 0, 7 }, new[] { a[3].Col1, a[3].Row1 });
 		Assert.Equal("image/png", ((IPicture)s[3]).PictureData.MimeType);
 		if (ext == ".xls")
@@ -69,5 +69,23 @@ public class DrawTests
 			XSSFTextRun r = ((XSSFSimpleShape)s[2]).TextParagraphs[0].TextRuns[0];
 			Assert.True(r.Text == "Hi" && r.FontFamily == "Arial" && r.FontSize == 14 && r.IsBold);
 		}
+	}
+
+	[Fact]
+	public void BadShapeOrPictureIsRefused()
+	{
+		using Creator c = new Creator();
+		c.AddShape(5, 0, 0, 0, 0, 0, 0, 0, 0);
+		Assert.Equal(ErrorNo.NoOpenBook, c.ErrorNo);
+		T.Create(c, ".xls");
+		c.AddShape(2, 0, 0, 0, 0, 0, 0, 0, 0);
+		Assert.Equal(ErrorNo.InvalidArgument, c.ErrorNo);
+		string txt = T.File(".txt");
+		c.AddImage(txt, 0, 0, 0, 0, 0, 0, 0, 0);
+		Assert.Equal(ErrorNo.FileNotFound, c.ErrorNo);
+		File.WriteAllText(txt, "text");
+		c.AddImage(txt, 0, 0, 0, 0, 0, 0, 0, 0);
+		Assert.Equal(ErrorNo.InvalidFileFormat, c.ErrorNo);
+		c.CloseBook(false);
 	}
 }

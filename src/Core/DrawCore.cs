@@ -6,12 +6,11 @@ namespace JalvoRia.ExcelCreator
 
 	internal abstract partial class NpoiCore
 	{
-		/// <summary>The anchor offset of px pixels inside a cell cellPx pixels wide (x) or high.</summary>
+		/// <summary>px pixels in a cell cellPx wide (x) or high, in anchor units.</summary>
 		protected abstract int AnchorOffset(int px, double cellPx, bool x);
 
 		protected IDrawing Drawing => Sheet.DrawingPatriarch ?? (IDrawing)Sheet.CreateDrawingPatriarch();
 
-		/// <summary>Starts a drawing call: selects sheet sheetNo when it is above 0.</summary>
 		protected bool Start(int sheetNo)
 		{
 			if (Ok() && sheetNo > 0)
@@ -23,77 +22,73 @@ namespace JalvoRia.ExcelCreator
 
 		double CellPx(int i, bool x) => x ? Sheet.GetColumnWidthInPixels(i) : (Sheet.GetRow(i)?.HeightInPoints ?? Sheet.DefaultRowHeightInPoints) * 96 / 72;
 
-		/// <summary>Moves a cell index and a pixel offset until the offset lies inside that cell.</summary>
-		void Walk(ref int i, ref int px, bool x)
-		{
-			for (int w; px >= (w = (int)Math.Round(CellPx(i, x))) && i < (x ? 16383 : 1048575); i++)
-			{
-				px -= w;
-			}
-			while (px < 0 && i > 0)
-			{
-				px += (int)Math.Round(CellPx(--i, x));
-			}
-			px = Math.Max(px, 0);
-		}
-
-		/// <summary>Places a drawing, in pixels: from the selection's top-left corner moved by (sxoff, syoff) to its bottom-right
-		/// corner moved by (exoff, eyoff), or width x height from the start when those are above 0; rowOffset rows lower.</summary>
+		/// <summary>Anchors a drawing (pixels) from the selection's top-left corner + (sxoff, syoff) to its bottom-right corner
+		/// + (exoff, eyoff), or width x height from the start when above 0; rowOffset rows lower.</summary>
 		protected IClientAnchor Place(int sxoff, int syoff, int exoff, int eyoff, int width, int height, int rowOffset)
 		{
-			int c1 = b.Sx, r1 = b.Sy + rowOffset, c2 = width > 0 ? c1 : b.Ex + 1, r2 = height > 0 ? r1 : b.Ey + 1 + rowOffset;
-			int x2 = width > 0 ? sxoff + width : exoff, y2 = height > 0 ? syoff + height : eyoff;
-			Walk(ref c1, ref sxoff, true);
-			Walk(ref r1, ref syoff, false);
-			Walk(ref c2, ref x2, true);
-			Walk(ref r2, ref y2, false);
-			IClientAnchor a = Book.GetCreationHelper().CreateClientAnchor();
-			a.Col1 = c1;
-			a.Row1 = r1;
-			a.Col2 = c2;
-			a.Row2 = r2;
-			a.Dx1 = AnchorOffset(sxoff, CellPx(c1, true), true);
-			a.Dy1 = AnchorOffset(syoff, CellPx(r1, false), false);
-			a.Dx2 = AnchorOffset(x2, CellPx(c2, true), true);
-			a.Dy2 = AnchorOffset(y2, CellPx(r2, false), false);
-			return a;
+			int r = b.Sy + rowOffset;
+			int[] v = { b.Sx, sxoff, r, syoff, width > 0 ? b.Sx : b.Ex + 1, width > 0 ? sxoff + width : exoff, height > 0 ? r : b.Ey + 1 + rowOffset, height > 0 ? syoff + height : eyoff };
+			for (int i = 0; i < 8; i += 2)
+			{
+				bool x = i % 4 == 0;
+				while (v[i + 1] >= (int)CellPx(v[i], x))
+				{
+					v[i + 1] -= (int)CellPx(v[i]++, x);
+				}
+				while (v[i + 1] < 0 && v[i] > 0)
+				{
+					v[i + 1] += (int)CellPx(--v[i], x);
+				}
+				v[i + 1] = AnchorOffset(Math.Max(v[i + 1], 0), CellPx(v[i], x), x);
+			}
+			return Drawing.CreateAnchor(v[1], v[3], v[5], v[7], v[0], v[2], v[4], v[6]);
 		}
 
-		/// <summary>Sets a shape's line (colour 0xRRGGBB, width in the core's unit, NPOI dash) and fill (colour 0xRRGGBB).</summary>
+		/// <summary>Colours 0xRRGGBB, width in the core's unit.</summary>
 		protected static void Paint(IShape s, bool noLine, int line, double width, int dash, bool noFill, int fill)
 		{
 			s.SetLineStyleColor(line >> 16 & 255, line >> 8 & 255, line & 255);
-			if (width > 0)
-			{
-				s.LineWidth = width;
-			}
+			s.LineWidth = width > 0 ? width : s.LineWidth;
 			s.LineStyle = noLine ? LineStyle.None : (LineStyle)dash;
 			s.IsNoFill = noFill;
 			s.SetFillColor(fill >> 16 & 255, fill >> 8 & 255, fill & 255);
 		}
 
-		/// <summary>Embeds a PNG or JPEG file (known by its first bytes, else by its extension) placed like the shapes.</summary>
-		protected IPicture Picture(string fileName, int sxoff, int syoff, int exoff, int eyoff, int width, int height, int rowOffset, int sheetNo)
+		/// <summary>point 1/100 pt, style 1 bold, 2 italic, 4 underline, 8 strikeout.</summary>
+		protected static T Rich<T>(T text, IFont f, string name, int point, int style, int uline) where T : IRichTextString
+		{
+			f.FontName = string.IsNullOrEmpty(name) ? f.FontName : name;
+			f.FontHeightInPoints = point / 100.0;
+			f.IsBold = (style & 1) != 0;
+			f.IsItalic = (style & 2) != 0;
+			f.Underline = (FontUnderlineType)(uline != 0 ? uline : style >> 2 & 1);
+			f.IsStrikeout = (style & 8) != 0;
+			text.ApplyFont(f);
+			return text;
+		}
+
+		/// <summary>PNG or JPEG, by its first byte or extension.</summary>
+		protected void Picture(string fileName, int sxoff, int syoff, int exoff, int eyoff, int width, int height, int rowOffset, int sheetNo)
 		{
 			if (!Start(sheetNo))
 			{
-				return null;
+				return;
 			}
 			if (!File.Exists(fileName))
 			{
 				ErrorNo = ErrorNo.FileNotFound;
-				return null;
+				return;
 			}
 			byte[] data = File.ReadAllBytes(fileName);
 			string ext = Path.GetExtension(fileName).ToLowerInvariant();
-			bool png = data.Length > 3 && data[0] == 0x89 && data[1] == 'P', jpeg = data.Length > 2 && data[0] == 0xFF && data[1] == 0xD8;
-			if (!png && !jpeg && ext != ".png" && ext != ".jpg" && ext != ".jpeg")
+			int head = data.Length > 1 ? data[0] : 0;
+			PictureType type = head == 0x89 || head != 0xFF && ext == ".png" ? PictureType.PNG : head == 0xFF || ext is ".jpg" or ".jpeg" ? PictureType.JPEG : PictureType.None;
+			if (type == PictureType.None)
 			{
 				ErrorNo = ErrorNo.InvalidFileFormat;
-				return null;
+				return;
 			}
-			int index = Book.AddPicture(data, png || !jpeg && ext == ".png" ? PictureType.PNG : PictureType.JPEG);
-			return Drawing.CreatePicture(Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset), index);
+			Drawing.CreatePicture(Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset), Book.AddPicture(data, type));
 		}
 	}
 }
@@ -104,10 +99,10 @@ namespace JalvoRia.ExcelCreator.Xlsx
 	using NPOI.OpenXmlFormats.Dml;
 	using NPOI.SS.UserModel;
 	using NPOI.XSSF.UserModel;
-	using SixLabors.ImageSharp.PixelFormats;
+	using Sp = NPOI.OpenXmlFormats.Dml.Spreadsheet;
 
-	/// <summary>Drawing settings that CoreComponent fills for XlsxCore; colours are ARGB, lineWeight in EMU (0: default),
-	/// lineStyle 0x(compound)(dash), arrows 0x(length 0-2 &lt;&lt; 2 | width 0-2)(kind), fontPoint in 1/100 pt.</summary>
+	/// <summary>XlsxCore's drawing settings: colours ARGB, lineWeight EMU (0: default), lineStyle 0x(compound)(dash),
+	/// arrows 0x(length &lt;&lt; 2 | width)(kind).</summary>
 	internal struct DrawValue
 	{
 		public int lineColor;
@@ -131,12 +126,11 @@ namespace JalvoRia.ExcelCreator.Xlsx
 	internal partial class XlsxCore
 	{
 		static readonly int[] Dash = { 0, 0, 3, 2, 6, 8, 7, 9, 10, 0, 3, 0, 0, 0, 0, 0 };
-		static readonly TextDirection[] Direction = { TextDirection.HORIZONTAL, TextDirection.VERTICAL, TextDirection.VERTICAL, TextDirection.VERTICAL_270, TextDirection.STACKED };
 
-		public bool IsIndex(int color) => (color >> 24 & 0xFF) == 8;
+		public bool IsIndex(int color) => color >> 24 == 8;
 		public uint GetColorPal(int color) => (uint)(color & 0xFF);
 
-		/// <summary>A colour of NPOI's default palette as 0x00BBGGRR (black when the index has none).</summary>
+		/// <summary>NPOI's default palette colour as 0x00BBGGRR.</summary>
 		public uint GetPalette(int index)
 		{
 			byte[] c = new PaletteRecord().GetColor((short)index) ?? new byte[3];
@@ -146,11 +140,7 @@ namespace JalvoRia.ExcelCreator.Xlsx
 		/// <summary>EMU.</summary>
 		protected override int AnchorOffset(int px, double cellPx, bool x) => px * 9525;
 
-		XSSFDrawing XDrawing => (XSSFDrawing)Drawing;
-
-		XSSFClientAnchor XPlace(int sxoff, int syoff, int exoff, int eyoff, int width, int height, int rowOffset) => (XSSFClientAnchor)Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset);
-
-		CT_LineProperties Paint(XSSFShape s, NPOI.OpenXmlFormats.Dml.Spreadsheet.CT_ShapeProperties sp, DrawValue d)
+		CT_LineProperties Paint(XSSFShape s, Sp.CT_ShapeProperties sp, DrawValue d)
 		{
 			Paint(s, false, d.lineColor, d.lineWeight / 12700.0, Dash[d.lineStyle & 0xF], d.isNoFill, d.fillColor);
 			if (d.lineStyle >> 4 > 1)
@@ -167,20 +157,13 @@ namespace JalvoRia.ExcelCreator.Xlsx
 
 		static CT_LineEndProperties Arrow(int a) => new CT_LineEndProperties { type = (ST_LineEndType)(a & 0xF), w = (ST_LineEndWidth)(a >> 4 & 3), len = (ST_LineEndLength)(a >> 6 & 3) };
 
-		public void AddImage(string fileName, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset, int sheetNo, string name)
-		{
-			XSSFPicture p = (XSSFPicture)Picture(fileName, sxoff, syoff, exoff, eyoff, width, height, rowOffset, sheetNo);
-			if (p != null && !string.IsNullOrEmpty(name))
-			{
-				p.GetCTPicture().nvPicPr.cNvPr.name = name;
-			}
-		}
+		public void AddImage(string fileName, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset, int sheetNo, string name) => Picture(fileName, sxoff, syoff, exoff, eyoff, width, height, rowOffset, sheetNo);
 
 		public void AddLine(int shapeType, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset)
 		{
-			if (Start(0))
+			if (Ok())
 			{
-				XSSFConnector c = XDrawing.CreateConnector(XPlace(sxoff, syoff, exoff, eyoff, width, height, rowOffset));
+				XSSFConnector c = ((XSSFDrawing)Drawing).CreateConnector((XSSFClientAnchor)Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset));
 				c.ShapeType = (ST_ShapeType)shapeType;
 				CT_LineProperties ln = Paint(c, c.GetCTConnector().spPr, drawValue);
 				ln.headEnd = Arrow(drawValue.arrowTypeS);
@@ -188,49 +171,34 @@ namespace JalvoRia.ExcelCreator.Xlsx
 			}
 		}
 
+		XSSFSimpleShape Simple(XSSFSimpleShape s, int shapeType, DrawValue d)
+		{
+			s.ShapeType = shapeType > 0 ? shapeType : s.ShapeType;
+			Paint(s, s.GetCTShape().spPr, d);
+			return s;
+		}
+
 		public void AddShape(int shapeType, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset)
 		{
-			if (Start(0))
+			if (Ok())
 			{
-				XSSFSimpleShape s = XDrawing.CreateSimpleShape(XPlace(sxoff, syoff, exoff, eyoff, width, height, rowOffset));
-				s.ShapeType = shapeType;
-				Paint(s, s.GetCTShape().spPr, drawValue);
+				Simple(((XSSFDrawing)Drawing).CreateSimpleShape((XSSFClientAnchor)Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset)), shapeType, drawValue);
 			}
 		}
 
-		/// <summary>A text box of shapeType (a rectangle when it is 0) with text in one font.</summary>
 		public void AddTextBox(int shapeType, string text, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue d, int rowOffset)
 		{
-			if (!Start(0))
+			if (!Ok())
 			{
 				return;
 			}
-			XSSFTextBox t = (XSSFTextBox)XDrawing.CreateTextbox(XPlace(sxoff, syoff, exoff, eyoff, width, height, rowOffset));
-			if (shapeType > 0)
-			{
-				t.ShapeType = shapeType;
-			}
-			Paint(t, t.GetCTShape().spPr, d);
-			t.SetText(text ?? "");
+			XSSFSimpleShape t = Simple(((XSSFDrawing)Drawing).CreateTextbox(Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset)), shapeType, d);
+			XSSFFont f = new XSSFFont();
+			f.SetColor(new XSSFColor(new[] { (byte)(d.fontColor >> 16), (byte)(d.fontColor >> 8), (byte)d.fontColor }));
+			t.SetText(Rich(new XSSFRichTextString(text ?? ""), f, d.fontName, d.fontPoint, d.fontStyle, d.fontULine));
 			t.VerticalAlignment = (VerticalAlignment)d.textAnchor;
-			t.TextDirection = Direction[d.textVertical];
-			foreach (XSSFTextParagraph p in t.TextParagraphs)
-			{
-				p.TextAlign = (TextAlign)(d.textAlign + 1);
-				foreach (XSSFTextRun r in p.TextRuns)
-				{
-					if (!string.IsNullOrEmpty(d.fontName))
-					{
-						r.SetFont(d.fontName);
-					}
-					r.FontSize = d.fontPoint / 100.0;
-					r.FontColor = new Rgb24((byte)(d.fontColor >> 16), (byte)(d.fontColor >> 8), (byte)d.fontColor);
-					r.IsBold = (d.fontStyle & 1) != 0;
-					r.IsItalic = (d.fontStyle & 2) != 0;
-					r.IsUnderline = (d.fontStyle & 4) != 0 || d.fontULine != 0;
-					r.IsStrikethrough = (d.fontStyle & 8) != 0;
-				}
-			}
+			t.TextDirection = (TextDirection)(d.textVertical < 2 ? d.textVertical + 1 : d.textVertical);
+			t.TextParagraphs.ForEach(p => p.TextAlign = (TextAlign)(d.textAlign + 1));
 		}
 	}
 }
@@ -241,11 +209,10 @@ namespace JalvoRia.ExcelCreator.Xls
 	using NPOI.DDF;
 	using NPOI.HSSF.Record;
 	using NPOI.HSSF.UserModel;
-	using NPOI.HSSF.Util;
 	using NPOI.SS.UserModel;
 
-	/// <summary>Drawing settings that CoreComponent fills for XlsCore; colours are 0x00RRGGBB or 0x08000000 | palette index,
-	/// lineWeight in EMU, lineStyle/lineDash/arrows/textVertical as escher values, textAnchor 0-2 (top, middle, bottom).</summary>
+	/// <summary>XlsCore's drawing settings: colours 0x00RRGGBB or 0x08000000 | palette index, lineWeight EMU,
+	/// lineStyle, lineDash, arrows, textVertical escher values.</summary>
 	internal class DrawValue
 	{
 		public uint lineColor;
@@ -278,89 +245,71 @@ namespace JalvoRia.ExcelCreator.Xls
 
 		HSSFPalette Palette => ((HSSFWorkbook)Book).GetCustomPalette();
 
-		/// <summary>0x00RRGGBB of a drawing colour, looking up the book's palette for 0x08000000 | index.</summary>
 		int Rgb(uint c)
 		{
-			if (c >> 24 != 8)
-			{
-				return (int)(c & 0xFFFFFF);
-			}
-			byte[] p = Palette.GetColor((short)(c & 0xFF))?.RGB ?? new byte[3];
+			byte[] p = c >> 24 != 8 ? new[] { (byte)(c >> 16), (byte)(c >> 8), (byte)c } : Palette.GetColor((short)(c & 0xFF))?.RGB ?? new byte[3];
 			return p[0] << 16 | p[1] << 8 | p[2];
 		}
 
-		/// <summary>Sets escher properties that HSSF's API does not reach.</summary>
-		static void Escher(HSSFShape s, params short[] idValue)
+		/// <summary>Escher properties id, id + 1, ...</summary>
+		static void Escher(HSSFShape s, short id, params int[] values)
 		{
 			EscherOptRecord o = (EscherOptRecord)typeof(HSSFShape).GetMethod("GetOptRecord", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(s, null);
-			for (int i = 0; i < idValue.Length; i += 2)
+			for (int i = 0; i < values.Length; i++)
 			{
-				o.SetEscherProperty(new EscherSimpleProperty(idValue[i], idValue[i + 1]));
+				o.SetEscherProperty(new EscherSimpleProperty((short)(id + i), values[i]));
 			}
-		}
-
-		HSSFClientAnchor Place(int sxoff, int syoff, int exoff, int eyoff, int width, int height, int rowOffset, int sheetNo, int shapeType)
-		{
-			if (Start(sheetNo) && shapeType < 0)
-			{
-				ErrorNo = ErrorNo.InvalidArgument;
-			}
-			return ErrorNo == ErrorNo.OK ? (HSSFClientAnchor)Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset) : null;
 		}
 
 		void Paint(HSSFShape s, DrawValue d)
 		{
 			Paint(s, d.islnNoFill || d.lineDash == 0xFF, Rgb(d.lineColor), d.lineWeight, d.lineDash, d.isNoFill, Rgb(d.fillColor));
-			Escher(s, EscherProperties.LINESTYLE__LINESTYLE, (short)d.lineStyle);
+			Escher(s, EscherProperties.LINESTYLE__LINESTYLE, d.lineStyle);
 		}
 
 		public void AddImage(string fileName, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset, int sheetNo) => Picture(fileName, sxoff, syoff, exoff, eyoff, width, height, rowOffset, sheetNo);
-		public void AddLine(int shapeType, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset, int sheetNo) => Shape(shapeType, Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset, sheetNo, shapeType), drawValue, true);
-		public void AddShape(int shapeType, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset, int sheetNo) => Shape(shapeType, Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset, sheetNo, shapeType), drawValue, false);
 
-		/// <summary>A shape of escher options word shapeType ((type &lt;&lt; 4) | 2); a line also takes the arrows (width = size % 3, length = size / 3).</summary>
-		void Shape(int shapeType, HSSFClientAnchor a, DrawValue d, bool line)
+		/// <summary>shapeType: escher (type &lt;&lt; 4) | 2.</summary>
+		public void AddShape(int shapeType, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset, int sheetNo)
 		{
-			if (a == null)
+			if (Start(sheetNo) && shapeType < 0)
 			{
-				return;
+				ErrorNo = ErrorNo.InvalidArgument;
 			}
-			HSSFSimpleShape s = Patriarch.CreateSimpleShape(a);
-			s.ShapeType = shapeType >> 4;
-			Paint(s, d);
-			if (line)
+			if (ErrorNo == ErrorNo.OK)
 			{
-				Escher(s, EscherProperties.LINESTYLE__LINESTARTARROWHEAD, (short)d.arrowStyleS, EscherProperties.LINESTYLE__LINEENDARROWHEAD, (short)d.arrowStyleE,
-					EscherProperties.LINESTYLE__LINESTARTARROWWIDTH, (short)(d.arrowSizeS % 3), EscherProperties.LINESTYLE__LINESTARTARROWLENGTH, (short)(d.arrowSizeS / 3),
-					EscherProperties.LINESTYLE__LINEENDARROWWIDTH, (short)(d.arrowSizeE % 3), EscherProperties.LINESTYLE__LINEENDARROWLength, (short)(d.arrowSizeE / 3));
+				HSSFSimpleShape s = Patriarch.CreateSimpleShape((HSSFClientAnchor)Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset));
+				s.ShapeType = shapeType >> 4;
+				Paint(s, drawValue);
 			}
 		}
 
-		/// <summary>A rectangular text box (HSSF fixes a text box's shape) with text in one font.</summary>
+		/// <summary>Arrow width size % 3, length size / 3.</summary>
+		public void AddLine(int shapeType, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue d, int rowOffset, int sheetNo)
+		{
+			AddShape(shapeType, sxoff, syoff, exoff, eyoff, width, height, d, rowOffset, sheetNo);
+			if (ErrorNo == ErrorNo.OK)
+			{
+				Escher(Patriarch.Children[^1], EscherProperties.LINESTYLE__LINESTARTARROWHEAD, d.arrowStyleS, d.arrowStyleE, d.arrowSizeS % 3, d.arrowSizeS / 3, d.arrowSizeE % 3, d.arrowSizeE / 3);
+			}
+		}
+
+		/// <summary>A rectangle: HSSF fixes a text box's shape.</summary>
 		public void AddTextBox(int shapeType, string text, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue d, int rowOffset, int sheetNo)
 		{
-			HSSFClientAnchor a = Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset, sheetNo, 0);
-			if (a == null)
+			if (!Start(sheetNo))
 			{
 				return;
 			}
-			HSSFTextbox t = (HSSFTextbox)Patriarch.CreateTextbox(a);
+			HSSFTextbox t = (HSSFTextbox)Patriarch.CreateTextbox(Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset));
 			Paint(t, d);
 			IFont f = Book.CreateFont();
-			f.FontName = d.fontName;
-			f.FontHeightInPoints = d.fontPoint / 100.0;
-			f.IsBold = (d.fontStyle & 1) != 0;
-			f.IsItalic = (d.fontStyle & 2) != 0;
-			f.Underline = d.fontULine != 0 ? (FontUnderlineType)d.fontULine : (d.fontStyle & 4) != 0 ? FontUnderlineType.Single : FontUnderlineType.None;
-			f.IsStrikeout = (d.fontStyle & 8) != 0;
 			int c = Rgb((uint)d.fontColor);
-			f.Color = d.fontColor >> 24 == 8 ? (short)(d.fontColor & 0xFF) : d.fontColor >> 24 == 0x70 ? HSSFColor.COLOR_NORMAL : Palette.FindSimilarColor((byte)(c >> 16), (byte)(c >> 8), (byte)c).Indexed;
-			HSSFRichTextString s = new HSSFRichTextString(text ?? "");
-			s.ApplyFont(f);
-			t.String = s;
+			f.Color = Palette.FindSimilarColor((byte)(c >> 16), (byte)(c >> 8), (byte)c).Indexed;
+			t.String = Rich(new HSSFRichTextString(text ?? ""), f, d.fontName, d.fontPoint, d.fontStyle, d.fontULine);
 			t.VerticalAlignment = (VerticalTextAlignment)(d.textAnchor + 1);
-			t.HorizontalAlignment = d.textAlign > 4 ? HorizontalTextAlignment.Left : (HorizontalTextAlignment)d.textAlign;
-			Escher(t, EscherProperties.TEXT__TEXTFLOW, (short)d.textVertical);
+			t.HorizontalAlignment = (HorizontalTextAlignment)(d.textAlign > 4 ? 1 : d.textAlign);
+			Escher(t, EscherProperties.TEXT__TEXTFLOW, d.textVertical);
 		}
 	}
 }
