@@ -94,6 +94,14 @@ public class SheetTests
 		Assert.Equal((3, "Sheet3", "Copy", "Two"), (wb.NumberOfSheets, wb.GetSheetName(0), wb.GetSheetName(1), wb.GetSheetName(2)));
 		Assert.Equal(1, wb.ActiveSheetIndex);
 		Assert.False(wb.GetSheetAt(2).DisplayGridlines);
+
+		wb.SetSheetHidden(0, SheetState.Hidden);
+		wb.GetSheetAt(0).ProtectSheet("pw");
+		using (FileStream fs = File.Create(file)) wb.Write(fs, false);
+		c.ReadBook(file);
+		Assert.Equal((false, true), (c.IsVisibleSheet, c.IsProtectedSheet));
+		c.SheetNo = 2;
+		Assert.Equal((true, false), (c.IsVisibleSheet, c.IsProtectedSheet));
 	}
 
 	[Theory]
