@@ -85,11 +85,13 @@ public class BookTests
 		c.Cell("C3").Value = 3;
 		c.CloseBook(true);
 
-		Assert.Equal(0, c.OpenBookEmbed(T.File(ext), new MemoryStream(ms.ToArray())));
+		string discarded = T.File(ext);
+		Assert.Equal(0, c.OpenBookEmbed(discarded, new MemoryStream(ms.ToArray())));
 		Assert.Equal("kept", c.Cell("A1").Str);
 		Assert.Equal("filled", c.Cell("B2").Str);
 		Assert.Equal(3, c.Cell("C3").Long);
 		c.CloseBook(false);
+		Assert.False(File.Exists(discarded));
 		c.ReadBook(template);
 		Assert.Equal("", c.Cell("B2").Str);
 	}
