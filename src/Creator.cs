@@ -23,16 +23,18 @@ namespace JalvoRia.ExcelCreator
 			core.Dispose();
 		}
 
-		/// <summary>.xls when the file's content is an OLE book that is not an encrypted .xlsx, or, for a file that is not there, by its extension.</summary>
-		private static ExcelFileType TypeOf(byte[] data)
+		/// <summary>.xls when the content is an OLE book that is not an encrypted .xlsx; only an OLE book is read past its first 8 bytes.</summary>
+		private static ExcelFileType TypeOf(Stream stream)
 		{
-			if (data.Length < 8 || BitConverter.ToUInt64(data, 0) != 0xE11AB1A1E011CFD0)
+			byte[] head = new byte[8];
+			if (stream.Read(head, 0, 8) < 8 || BitConverter.ToUInt64(head, 0) != 0xE11AB1A1E011CFD0)
 			{
 				return ExcelFileType.Xlsx;
 			}
 			try
 			{
-				return new POIFSFileSystem(new MemoryStream(data)).Root.HasEntry("EncryptedPackage") ? ExcelFileType.Xlsx : ExcelFileType.Xls;
+				stream.Position = 0;
+				return new POIFSFileSystem(stream).Root.HasEntry("EncryptedPackage") ? ExcelFileType.Xlsx : ExcelFileType.Xls;
 			}
 			catch (Exception)
 			{
@@ -40,11 +42,15 @@ namespace JalvoRia.ExcelCreator
 			}
 		}
 
+		/// <summary>By the file's content, or, for a file that is not there, by its extension.</summary>
 		private ExcelFileType TypeOf(string fileName)
 		{
 			if (File.Exists(fileName))
 			{
-				return TypeOf(File.ReadAllBytes(fileName));
+				using (FileStream fs = File.OpenRead(fileName))
+				{
+					return TypeOf(fs);
+				}
 			}
 			return string.Equals(Path.GetExtension(fileName), ".xls", StringComparison.OrdinalIgnoreCase) ? ExcelFileType.Xls : ExcelFileType.Xlsx;
 		}
@@ -57,7 +63,7 @@ namespace JalvoRia.ExcelCreator
 
 		private CoreComponent For(byte[] data)
 		{
-			core.ExcelFileType = TypeOf(data);
+			core.ExcelFileType = TypeOf(new MemoryStream(data));
 			return core;
 		}
 
@@ -67,13 +73,12 @@ namespace JalvoRia.ExcelCreator
 			return core;
 		}
 
+		/// <summary>A copy of the caller's stream, after choosing the core by its content.</summary>
 		private MemoryStream Read(Stream stream)
 		{
-			MemoryStream ms = new MemoryStream();
-			stream.CopyTo(ms);
-			For(ms.ToArray());
-			ms.Position = 0;
-			return ms;
+			byte[] data = NpoiCore.ReadAll(stream);
+			For(data);
+			return new MemoryStream(data);
 		}
 
 		//=== Book ===

@@ -115,7 +115,7 @@ namespace JalvoRia.ExcelCreator
 			return Fail(ErrorNo.OK);
 		}
 
-		private static byte[] ReadAll(Stream stream)
+		internal static byte[] ReadAll(Stream stream)
 		{
 			MemoryStream ms = new MemoryStream();
 			stream.CopyTo(ms);
@@ -234,15 +234,18 @@ namespace JalvoRia.ExcelCreator
 
 		public void Cell(string cell, int cx, int cy)
 		{
-			int sx = 0, sy = 0, ex = 0, ey = 0, sFlg = 0, eFlg = 0;
-			if (!Ok())
-			{
-				return;
-			}
-			if (SharedA1toXYW(cell, ref sx, ref sy, ref ex, ref ey, ref sFlg, ref eFlg) || FindArea(cell, ref sx, ref sy, ref ex, ref ey))
+			int sx = 0, sy = 0, ex = 0, ey = 0;
+			if (Ok() && Area(cell, ref sx, ref sy, ref ex, ref ey))
 			{
 				Pos(sx + cx, sy + cy, ex + cx, ey + cy);
 			}
+		}
+
+		/// <summary>The area of an A1 address, defined name or template variable.</summary>
+		private bool Area(string text, ref int sx, ref int sy, ref int ex, ref int ey)
+		{
+			int sFlg = 0, eFlg = 0;
+			return SharedA1toXYW(text, ref sx, ref sy, ref ex, ref ey, ref sFlg, ref eFlg) || FindArea(text, ref sx, ref sy, ref ex, ref ey);
 		}
 
 		public void Pos(int sx, int sy)
@@ -342,7 +345,16 @@ namespace JalvoRia.ExcelCreator
 			{
 				cell.SetBlank();
 			}
-			else if (value is string || value is char)
+			else
+			{
+				Put(cell, value);
+			}
+		}
+
+		/// <summary>Writes a value by its type; on a formula cell it becomes the formula's answer.</summary>
+		private static void Put(ICell cell, object value)
+		{
+			if (value is string || value is char)
 			{
 				cell.SetCellValue(value.ToString());
 			}
@@ -435,17 +447,9 @@ namespace JalvoRia.ExcelCreator
 			ForEach(c =>
 			{
 				c.SetCellFormula(function.TrimStart('='));
-				if (answer is string)
+				if (answer != null)
 				{
-					c.SetCellValue((string)answer);
-				}
-				else if (answer is bool)
-				{
-					c.SetCellValue((bool)answer);
-				}
-				else if (answer != null)
-				{
-					c.SetCellValue(answer is DateTime ? ((DateTime)answer).ToOADate() : Convert.ToDouble(answer, CultureInfo.InvariantCulture));
+					Put(c, answer);
 				}
 			});
 		}
@@ -459,16 +463,11 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>Writes a value with the book's cell format number attrNo.</summary>
 		public void Value2(object value, int attrNo)
 		{
-			if (Ok() && (attrNo < 0 || attrNo >= Book.NumCellStyles))
+			AttrNo = attrNo;
+			if (ErrorNo == ErrorNo.OK)
 			{
-				ErrorNo = ErrorNo.InvalidArgument;
-				return;
+				ForEach(c => SetValue(c, value));
 			}
-			ForEach(c =>
-			{
-				SetValue(c, value);
-				c.CellStyle = Book.GetCellStyleAt(attrNo);
-			});
 		}
 
 		public void Str2(string value, int attrNo) => Value2(value, attrNo);
@@ -504,7 +503,7 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>Remembers the area to paste: the given address, or the selection when it is "".</summary>
 		public void Copy(string cell)
 		{
-			int sx = 0, sy = 0, ex = 0, ey = 0, sFlg = 0, eFlg = 0;
+			int sx = 0, sy = 0, ex = 0, ey = 0;
 			if (!Ok())
 			{
 				return;
@@ -513,7 +512,7 @@ namespace JalvoRia.ExcelCreator
 			{
 				sx = b.Sx; sy = b.Sy; ex = b.Ex; ey = b.Ey;
 			}
-			else if (!SharedA1toXYW(cell, ref sx, ref sy, ref ex, ref ey, ref sFlg, ref eFlg) && !FindArea(cell, ref sx, ref sy, ref ex, ref ey))
+			else if (!Area(cell, ref sx, ref sy, ref ex, ref ey))
 			{
 				return;
 			}
