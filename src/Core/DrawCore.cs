@@ -20,7 +20,7 @@ namespace JalvoRia.ExcelCreator
 			return ErrorNo == ErrorNo.OK;
 		}
 
-		double CellPx(int i, bool x) => x ? Sheet.GetColumnWidthInPixels(i) : (Sheet.GetRow(i)?.HeightInPoints ?? Sheet.DefaultRowHeightInPoints) * 96 / 72;
+		double CellPx(int i, bool x) => x ? Sheet.GetColumnWidthInPixels(i) : HeightOf(i) * 96 / 72;
 
 		/// <summary>Anchors a drawing (pixels) from the selection's top-left corner + (sxoff, syoff) to its bottom-right corner
 		/// + (exoff, eyoff), or width x height from the start when above 0; rowOffset rows lower.</summary>

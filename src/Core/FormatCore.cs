@@ -342,8 +342,10 @@ namespace JalvoRia.ExcelCreator.Xls
 
 	internal partial class XlsCore
 	{
-		/// <summary>Splits a BorderStyle with an xlColor added to it.</summary>
-		private void Line(int sides, BorderStyle v) => Line(sides, (BorderStyle)((int)v & ~0xFF), (xlColor)((int)v & 0xFF));
+		/// <summary>The line style of a BorderStyle with an xlColor added to it, and that colour.</summary>
+		private static BorderStyle StyleOf(BorderStyle v) => (BorderStyle)((int)v & ~0xFF);
+		private static xlColor ColorOf(BorderStyle v) => (xlColor)((int)v & 0xFF);
+		private void Line(int sides, BorderStyle v) => Line(sides, StyleOf(v), ColorOf(v));
 
 		public int GetAttrDetails(AttrType attrType) => TopStyle?.DataFormat ?? 0;
 		public xlColor FontColor { set { FontColorIndex(value); } }
@@ -361,6 +363,6 @@ namespace JalvoRia.ExcelCreator.Xls
 		public BorderStyle LineRight { set { Line(8, value); } }
 		public BorderStyle LineLeftUp { set { Line(16, value); } }
 		public BorderStyle LineRightUp { set { Line(32, value); } }
-		public void Box(BorderStyle borderStyle, BoxType boxType) => Box((BorderStyle)((int)borderStyle & ~0xFF), boxType, (xlColor)((int)borderStyle & 0xFF));
+		public void Box(BorderStyle borderStyle, BoxType boxType) => Box(StyleOf(borderStyle), boxType, ColorOf(borderStyle));
 	}
 }

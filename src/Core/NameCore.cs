@@ -45,8 +45,6 @@ namespace JalvoRia.ExcelCreator
 		}
 
 		//=== Extents and merges ===
-		private IEnumerable<ICell> SheetCells() => Sheet.Cast<IRow>().SelectMany(r => r.Cells);
-
 		public Point MaxData(MaxEndPoint point) => Extent(point, c => !"".Equals(GetValue(c) ?? ""));
 		public Point MaxArea(MaxEndPoint point) => Extent(point, c => true);
 
@@ -58,7 +56,7 @@ namespace JalvoRia.ExcelCreator
 			{
 				return new Point(x, y);
 			}
-			foreach (ICell c in SheetCells().Where(counts))
+			foreach (ICell c in Cells(Sheet).Where(counts))
 			{
 				x = Math.Max(x, c.ColumnIndex);
 				y = Math.Max(y, c.RowIndex);
@@ -89,7 +87,7 @@ namespace JalvoRia.ExcelCreator
 		private string VarBare(string varName) => varName.StartsWith(Keyword, StringComparison.Ordinal) ? varName.Substring(Keyword.Length) : varName;
 
 		/// <summary>The places of a variable (of every variable when varName is null) on the current sheet, row by row.</summary>
-		private List<ICell> VarCells(string varName) => SheetCells()
+		private List<ICell> VarCells(string varName) => Cells(Sheet)
 			.Where(c => c.CellType == CellType.String && c.StringCellValue.Length > Keyword.Length && c.StringCellValue.StartsWith(Keyword, StringComparison.Ordinal)
 				&& (varName == null || c.StringCellValue == Keyword + VarBare(varName)))
 			.OrderBy(c => c.RowIndex).ThenBy(c => c.ColumnIndex).ToList();

@@ -18,20 +18,7 @@ namespace JalvoRia.ExcelCreator
 		protected string printerName;
 
 		/// <summary>Applies a setting to the current sheet; a range NPOI refuses sets InvalidArgument.</summary>
-		protected void OnPage(Action<ISheet> action)
-		{
-			try
-			{
-				if (Ok())
-				{
-					action(Sheet);
-				}
-			}
-			catch (ArgumentException)
-			{
-				ErrorNo = ErrorNo.InvalidArgument;
-			}
-		}
+		protected void OnPage(Action<ISheet> action) => Try(() => action(Sheet));
 
 		protected static void PutHeaderFooter(IHeaderFooter hf, string left, string center, string right)
 		{

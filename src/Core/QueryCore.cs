@@ -97,8 +97,7 @@ namespace JalvoRia.ExcelCreator
 
 		public bool IsDspZeros => Ok() && Sheet.DisplayZeros;
 
-		/// <summary>The row's height in points, the sheet's default height when the row does not exist.</summary>
-		public double GetRowHeight(int row) => Ok() ? Math.Round((double)(Sheet.GetRow(row)?.HeightInPoints ?? Sheet.DefaultRowHeightInPoints), 2) : 0;
+		public double GetRowHeight(int row) => Ok() ? Math.Round(HeightOf(row), 2) : 0;
 
 		/// <summary>A value as Excel shows it by a number format (format, else the built-in format formatNo): dataType 0 formats dblData, any other
 		/// stringData (by the text section). With formatMode true, color gets the ARGB of the applied section's colour ([Red], [Color10], ...; sections

@@ -315,10 +315,13 @@ namespace JalvoRia.ExcelCreator
 			set { Try(() => { for (int x = b.Sx; x <= b.Ex; x++) Sheet.SetColumnWidth(x, value * 256); }); }
 		}
 
+		/// <summary>Row y's height in points, the sheet's default height when the row does not exist.</summary>
+		protected double HeightOf(int y) => Sheet.GetRow(y)?.HeightInPoints ?? Sheet.DefaultRowHeightInPoints;
+
 		/// <summary>Row height in points: of the selection's first row; set on every selected row.</summary>
 		public double RowHeight
 		{
-			get { return Get(() => (double)(Sheet.GetRow(b.Sy)?.HeightInPoints ?? Sheet.DefaultRowHeightInPoints), 0); }
+			get { return Get(() => HeightOf(b.Sy), 0); }
 			set { Try(() => { for (int y = b.Sy; y <= b.Ey; y++) (Sheet.GetRow(y) ?? Sheet.CreateRow(y)).HeightInPoints = (float)value; }); }
 		}
 
