@@ -125,7 +125,9 @@ namespace JalvoRia.ExcelCreator
 		{
 			ExcelFileType current = core.ExcelFileType;
 			For(FileTypeOf(bookInfo)).CloseBookEx(closeMode, bookInfo);
+			ErrorNo errorNo = core.ErrorNo;
 			core.ExcelFileType = current;
+			(current == ExcelFileType.Xlsx ? (NpoiCore)core.XlsxCore : core.XlsCore).ErrorNo = errorNo;
 		}
 
 		private ExcelFileType FileTypeOf(object bookInfo)

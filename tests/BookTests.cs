@@ -126,8 +126,16 @@ public class BookTests
 		Assert.Equal(8, c.Cell("C3").Long);
 		c.Cell("C3").Clear();
 		Assert.Null(c.Cell("C3").Value);
-		c.Cell("ZZZ1:");
+		c.Cell("D1").Value = "=A1+B2";
+		c.Cell("D1").Copy("E3");
+		Assert.Equal("=B3+C4", c.Cell("E3").Formula);
+		c.Cell("C3").Clear(CellClearMode.Format);
+		Assert.Equal(ext == ".xls" ? 15 : 0, c.Cell("C3").AttrNo);
+		c.Cell("ZZZ1:").Value = 9;
 		Assert.Equal(ErrorNo.InvalidAddress, c.ErrorNo);
+		Assert.Null(c.Cell("C3").Value);
+		c.AddLine(1, 0, 0, 0, 0, 0, 0, 0, 9);
+		Assert.Equal(ErrorNo.InvalidSheet, c.ErrorNo);
 		c.CloseBook(false);
 	}
 

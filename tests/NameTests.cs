@@ -26,7 +26,7 @@ public class NameTests
 		Assert.Equal(0, c.OpenBook(file, tpl));
 		Assert.Equal(new[] { "Area", "Other" }, c.RangeNames());
 		Assert.Equal(new[] { Rectangle.FromLTRB(3, 3, 4, 4), Rectangle.FromLTRB(6, 6, 6, 6) }, c.NameRangePos("Area"));
-		Assert.Equal(new Point(3, 3), c.NamePos("Area"));
+		Assert.Equal(new Point(3, 3), c.NamePos("area"));
 		Assert.True(c.VarCheck("Name") && c.VarCheck("**Qty"));
 		Assert.Equal(new Point(2, 2), c.VarNamePos("Qty", 1));
 		Assert.Equal(new[] { "Name:B2", "Qty:C2", "Qty:C3" }, System.Array.ConvertAll(c.GetVarNames(), v => v.Name + ":" + v));

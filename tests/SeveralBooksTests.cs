@@ -30,5 +30,9 @@ public class SeveralBooksTests
 		c.ReadBook(xls);
 		Assert.Equal(("template", "second", 2), (c.Cell("A1").Str, c.Cell("B1").Str, c.Cell("C1").Long));
 		c.CloseBook(false);
+		c.CreateBookEx(xls + "/no/b.xls", 1, xlsVersion.ver97, out second);
+		c.CreateBookEx(xlsx, 1, xlsxVersion.ver2007, out first);
+		c.CloseBookEx(true, second);
+		Assert.Equal(ErrorNo.FileWriteError, c.ErrorNo);
 	}
 }

@@ -49,7 +49,7 @@ public class SheetTests
 	{
 		using Creator c = new Creator();
 		string file = T.File(ext);
-		Assert.Equal(0, c.OpenBook(file, Tpl(ext, rows)));
+		Assert.Equal(0, c.OpenBook(file, Tpl(ext, rows, s => { s.AddMergedRegion(rows ? new CellRangeAddress(0, 1, 5, 5) : new CellRangeAddress(5, 5, 0, 1)); Cell(s, rows, 3, 3).SetCellValue(9); })));
 		if (rows) { c.RowCopy(1); c.RowInsertCopied(1); c.RowDelete(3); c.RowClear(0); c.RowCopy(1, 5); }
 		else { c.ColumnCopy(1); c.ColumnInsertCopied(1); c.ColumnDelete(3); c.ColumnClear(0); c.ColumnCopy(1, 5); }
 		ISheet s = Reopen(c, file).GetSheetAt(0);
@@ -58,7 +58,8 @@ public class SheetTests
 		Assert.Equal(new[] { "v2", "v2", "v4", "v2" }, new[] { at(1, 0).StringCellValue, at(2, 0).StringCellValue, at(3, 0).StringCellValue, at(5, 0).StringCellValue });
 		Assert.Equal("0.00", at(2, 1).CellStyle.GetDataFormatString());
 		Assert.Equal(rows ? "A3" : "C1", at(4, 3).CellFormula);
-		Assert.Equal(3, s.NumMergedRegions);
+		Assert.Equal(4, s.NumMergedRegions);
+		Assert.Contains(s.MergedRegions, m => m.FormatAsString() == (rows ? "F1:F3" : "A6:C6"));
 		Assert.Equal(rows ? 30 : 20 * 256, rows ? s.GetRow(2).HeightInPoints : s.GetColumnWidth(2));
 	}
 

@@ -13,7 +13,7 @@ namespace JalvoRia.ExcelCreator
 
 		protected bool Start(int sheetNo)
 		{
-			if (Ok() && sheetNo > 0)
+			if (Sel() && sheetNo > 0)
 			{
 				SheetNo = sheetNo;
 			}
@@ -161,7 +161,7 @@ namespace JalvoRia.ExcelCreator.Xlsx
 
 		public void AddLine(int shapeType, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset)
 		{
-			if (Ok())
+			if (Sel())
 			{
 				XSSFConnector c = ((XSSFDrawing)Drawing).CreateConnector((XSSFClientAnchor)Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset));
 				c.ShapeType = (ST_ShapeType)shapeType;
@@ -180,7 +180,7 @@ namespace JalvoRia.ExcelCreator.Xlsx
 
 		public void AddShape(int shapeType, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset)
 		{
-			if (Ok())
+			if (Sel())
 			{
 				Simple(((XSSFDrawing)Drawing).CreateSimpleShape((XSSFClientAnchor)Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset)), shapeType, drawValue);
 			}
@@ -188,7 +188,7 @@ namespace JalvoRia.ExcelCreator.Xlsx
 
 		public void AddTextBox(int shapeType, string text, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue d, int rowOffset)
 		{
-			if (!Ok())
+			if (!Sel())
 			{
 				return;
 			}

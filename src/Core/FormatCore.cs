@@ -2,6 +2,7 @@ namespace JalvoRia.ExcelCreator
 {
 	using System;
 	using System.Collections.Generic;
+	using NPOI.HSSF.UserModel;
 	using NPOI.SS.UserModel;
 	using NPOI.SS.Util;
 	using NB = NPOI.SS.UserModel.BorderStyle;
@@ -15,11 +16,14 @@ namespace JalvoRia.ExcelCreator
 		public string DefaultFontName { set { if (Ok()) Book.GetFontAt(0).FontName = value; } }
 		public double DefaultFontPoint { set { if (Ok()) Book.GetFontAt(0).FontHeightInPoints = value; } }
 
+		/// <summary>The book's default cell format: XF 15 in .xls, where 0-14 are style records.</summary>
+		protected ICellStyle DefaultStyle => Book.GetCellStyleAt((short)(Book is HSSFWorkbook ? 15 : 0));
+
 		/// <summary>The style of the cell at x, y of the current sheet (the book's default style when the cell does not exist).</summary>
-		protected ICellStyle StyleAt(int x, int y) => Sheet.GetRow(y)?.GetCell(x)?.CellStyle ?? Book.GetCellStyleAt(0);
+		protected ICellStyle StyleAt(int x, int y) => Sheet.GetRow(y)?.GetCell(x)?.CellStyle ?? DefaultStyle;
 
 		/// <summary>The style of the selection's top-left cell, null without a book.</summary>
-		protected ICellStyle TopStyle => Ok() ? StyleAt(b.Sx, b.Sy) : null;
+		protected ICellStyle TopStyle => Sel() ? StyleAt(b.Sx, b.Sy) : null;
 
 		/// <summary>Gives every cell of the selection a clone of its style with the change made; one clone serves each (old style, change).</summary>
 		protected void Style(string key, Action<ICellStyle> change)
@@ -113,7 +117,7 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>Box draws the outline of the selection, Ltc every cell's edges.</summary>
 		protected void Box(BorderStyle style, BoxType type, object color)
 		{
-			if (!Ok())
+			if (!Sel())
 			{
 				return;
 			}
@@ -198,7 +202,7 @@ namespace JalvoRia.ExcelCreator
 		{
 			set
 			{
-				if (!Ok())
+				if (!Sel())
 				{
 					return;
 				}

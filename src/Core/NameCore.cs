@@ -149,13 +149,16 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>The index-th name of that name; sets NameNotFound when there is none.</summary>
 		private IName FindName(string cellName, int index)
 		{
-			IName n = Book.GetNames(cellName ?? "").ElementAtOrDefault(index);
+			IName n = Names(cellName).ElementAtOrDefault(index);
 			if (n == null)
 			{
 				ErrorNo = ErrorNo.NameNotFound;
 			}
 			return n;
 		}
+
+		/// <summary>The names called cellName, in any case as in Excel (HSSF's GetNames minds case).</summary>
+		private IEnumerable<IName> Names(string cellName) => Book.GetAllNames().Where(n => string.Equals(n.NameName, cellName, StringComparison.OrdinalIgnoreCase));
 
 		/// <summary>The areas a name refers to with their sheet numbers; none when it refers to no area.</summary>
 		private List<(int Sheet, Rectangle Area)> NameAreas(IName n)
@@ -208,7 +211,7 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>Changes the areas of a name's first definition (made on create when missing); a name left with none is removed.</summary>
 		private void ChangeName(string cellName, bool create, Func<List<(int Sheet, Rectangle Area)>, bool> change)
 		{
-			IName n = Ok() ? Book.GetNames(cellName ?? "").FirstOrDefault() : null;
+			IName n = Ok() ? Names(cellName).FirstOrDefault() : null;
 			bool made = n == null && create;
 			if (b == null || n == null && !create)
 			{

@@ -19,6 +19,8 @@ namespace JalvoRia.ExcelCreator
 		public bool ReadOnly;
 		public int SheetNo;
 		public int Sx, Sy, Ex, Ey;
+		/// <summary>The error of a failed Cell, Pos or SheetNo: nothing is selected until a Cell or Pos succeeds.</summary>
+		public ErrorNo Lost;
 		public ISheet ClipSheet;
 		public int ClipSx, ClipSy, ClipEx, ClipEy;
 
@@ -44,7 +46,7 @@ namespace JalvoRia.ExcelCreator
 			b = null;
 		}
 
-		public ErrorNo ErrorNo { get; protected set; }
+		public ErrorNo ErrorNo { get; internal set; }
 		public uint WaitTimeout { get; set; }
 		public string TemporaryPath { get; set; }
 		public StreamMode StreamMode { get; set; }
@@ -72,6 +74,16 @@ namespace JalvoRia.ExcelCreator
 		{
 			ErrorNo = b == null ? ErrorNo.NoOpenBook : ErrorNo.OK;
 			return b != null;
+		}
+
+		/// <summary>Starts a call on the selection: Ok, and false with the error of a failed selection while nothing is selected.</summary>
+		protected bool Sel()
+		{
+			if (Ok() && b.Lost != ErrorNo.OK)
+			{
+				ErrorNo = b.Lost;
+			}
+			return ErrorNo == ErrorNo.OK;
 		}
 
 		protected int Fail(ErrorNo errorNo)
@@ -217,7 +229,7 @@ namespace JalvoRia.ExcelCreator
 			{
 				if (Ok() && (value < 0 || value >= Book.NumberOfSheets))
 				{
-					ErrorNo = ErrorNo.InvalidSheet;
+					ErrorNo = b.Lost = ErrorNo.InvalidSheet;
 				}
 				else if (b != null)
 				{
@@ -238,6 +250,10 @@ namespace JalvoRia.ExcelCreator
 			if (Ok() && Area(cell, ref sx, ref sy, ref ex, ref ey))
 			{
 				Pos(sx + cx, sy + cy, ex + cx, ey + cy);
+			}
+			else if (b != null)
+			{
+				b.Lost = ErrorNo;
 			}
 		}
 
@@ -262,9 +278,10 @@ namespace JalvoRia.ExcelCreator
 			SpreadsheetVersion v = Book.SpreadsheetVersion;
 			if (Math.Min(Math.Min(sx, sy), Math.Min(ex, ey)) < 0 || Math.Max(sx, ex) > v.LastColumnIndex || Math.Max(sy, ey) > v.LastRowIndex)
 			{
-				ErrorNo = ErrorNo.InvalidAddress;
+				ErrorNo = b.Lost = ErrorNo.InvalidAddress;
 				return;
 			}
+			b.Lost = ErrorNo.OK;
 			b.Sx = Math.Min(sx, ex);
 			b.Sy = Math.Min(sy, ey);
 			b.Ex = Math.Max(sx, ex);
@@ -308,13 +325,13 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>The selection's top-left cell, null when it does not exist.</summary>
 		protected ICell FindCell()
 		{
-			return Ok() ? Sheet.GetRow(b.Sy)?.GetCell(b.Sx) : null;
+			return Sel() ? Sheet.GetRow(b.Sy)?.GetCell(b.Sx) : null;
 		}
 
 		/// <summary>Acts on every cell of the selection.</summary>
 		protected void ForEach(Action<ICell> action)
 		{
-			if (!Ok())
+			if (!Sel())
 			{
 				return;
 			}
@@ -337,15 +354,11 @@ namespace JalvoRia.ExcelCreator
 
 		protected static void SetValue(ICell cell, object value)
 		{
-			if (cell.CellType == CellType.Formula)
+			if (cell.CellType == CellType.Formula || value == null)
 			{
-				cell.RemoveFormula();
+				cell.SetBlank(); // HSSF's RemoveFormula loses the cell's column
 			}
-			if (value == null)
-			{
-				cell.SetBlank();
-			}
-			else
+			if (value != null)
 			{
 				Put(cell, value);
 			}
@@ -491,7 +504,7 @@ namespace JalvoRia.ExcelCreator
 				}
 				else if (cellClearMode == CellClearMode.Format)
 				{
-					c.CellStyle = Book.GetCellStyleAt(0);
+					c.CellStyle = DefaultStyle;
 				}
 				else
 				{
@@ -500,36 +513,37 @@ namespace JalvoRia.ExcelCreator
 			});
 		}
 
-		/// <summary>Remembers the area to paste: the given address, or the selection when it is "".</summary>
+		/// <summary>Copies the selection to the given cell, or remembers it for Paste when cell is "".</summary>
 		public void Copy(string cell)
 		{
 			int sx = 0, sy = 0, ex = 0, ey = 0;
-			if (!Ok())
+			if (!Sel())
 			{
 				return;
 			}
+			ISheet src = Sheet;
 			if (string.IsNullOrEmpty(cell))
 			{
-				sx = b.Sx; sy = b.Sy; ex = b.Ex; ey = b.Ey;
+				b.ClipSheet = src;
+				b.ClipSx = b.Sx; b.ClipSy = b.Sy; b.ClipEx = b.Ex; b.ClipEy = b.Ey;
 			}
-			else if (!Area(cell, ref sx, ref sy, ref ex, ref ey))
+			else if (Area(cell, ref sx, ref sy, ref ex, ref ey))
 			{
-				return;
+				CopyTo(src, b.Sx, b.Sy, b.Ex, b.Ey, sx, sy);
 			}
-			b.ClipSheet = Sheet;
-			b.ClipSx = Math.Min(sx, ex); b.ClipSy = Math.Min(sy, ey);
-			b.ClipEx = Math.Max(sx, ex); b.ClipEy = Math.Max(sy, ey);
 		}
 
 		/// <summary>Pastes the copied area's values and formats at the selection's top-left cell.</summary>
 		public void Paste()
 		{
-			if (!Ok() || b.ClipSheet == null)
+			if (Sel() && b.ClipSheet == null)
 			{
 				ErrorNo = ErrorNo.InvalidArgument;
-				return;
 			}
-			CopyArea(b.ClipSheet, b.ClipSx, b.ClipSy, b.ClipEx, b.ClipEy, Sheet, b.Sx, b.Sy);
+			else if (ErrorNo == ErrorNo.OK)
+			{
+				CopyTo(b.ClipSheet, b.ClipSx, b.ClipSy, b.ClipEx, b.ClipEy, b.Sx, b.Sy);
+			}
 		}
 
 		/// <summary>Copies an area cell by cell, in the order that keeps an overlapping source intact.</summary>

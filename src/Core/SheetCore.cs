@@ -67,6 +67,8 @@ namespace JalvoRia.ExcelCreator
 		{
 			ISheet sh = Sheet;
 			SpreadsheetVersion v = Book.SpreadsheetVersion;
+			List<CellRangeAddress> merges = sh.MergedRegions;
+			sh.RemoveMergedRegions(Enumerable.Range(0, merges.Count).ToList());
 			if (k == 0)
 			{
 				for (int y = first + Math.Min(n, 0); y < first; y++)
@@ -94,18 +96,13 @@ namespace JalvoRia.ExcelCreator
 					}
 				}
 				Adjust(sh, ix => FormulaShifter.CreateForColumnShift(ix, sh.SheetName, first, last, n, v), Enumerable.Range(0, Book.NumberOfSheets).SelectMany(i => Cells(Book.GetSheetAt(i))));
-				for (int i = sh.NumMergedRegions - 1; i >= 0; i--)
+			}
+			foreach (CellRangeAddress r in merges)
+			{
+				(int f, int l) = Span(k == 0 ? r.FirstRow : r.FirstColumn, k == 0 ? r.LastRow : r.LastColumn, first, n);
+				if (f < l || f == l && (k == 0 ? r.FirstColumn < r.LastColumn : r.FirstRow < r.LastRow))
 				{
-					CellRangeAddress r = sh.GetMergedRegion(i);
-					(int f, int l) = Span(r.FirstColumn, r.LastColumn, first, n);
-					if (f != r.FirstColumn || l != r.LastColumn)
-					{
-						sh.RemoveMergedRegion(i);
-						if (f < l || f == l && r.FirstRow < r.LastRow)
-						{
-							sh.AddMergedRegionUnsafe(new CellRangeAddress(r.FirstRow, r.LastRow, f, l));
-						}
-					}
+					sh.AddMergedRegionUnsafe(k == 0 ? new CellRangeAddress(f, l, r.FirstColumn, r.LastColumn) : new CellRangeAddress(r.FirstRow, r.LastRow, f, l));
 				}
 			}
 			if (clip[k] == sh && (clipAt[k] = Map(clipAt[k], first, n)) < 0)
@@ -148,6 +145,23 @@ namespace JalvoRia.ExcelCreator
 				dst.AddMergedRegionUnsafe(k == 0 ? new CellRangeAddress(d, d, r.FirstColumn, r.LastColumn) : new CellRangeAddress(r.FirstRow, r.LastRow, d, d));
 			}
 		}
+
+		/// <summary>Copies an area of src to dx, dy of the current sheet; relative references in formulas move with it.</summary>
+		private void CopyTo(ISheet src, int sx, int sy, int ex, int ey, int dx, int dy) => Try(() =>
+		{
+			ISheet dst = Sheet;
+			SpreadsheetVersion v = Book.SpreadsheetVersion;
+			CopyArea(src, sx, sy, ex, ey, dst, dx, dy);
+			List<ICell> cells = Cells(dst).Where(c => c.RowIndex >= dy && c.RowIndex <= dy + ey - sy && c.ColumnIndex >= dx && c.ColumnIndex <= dx + ex - sx).ToList();
+			if (dy != sy)
+			{
+				Adjust(dst, ix => FormulaShifter.CreateForRowCopy(ix, dst.SheetName, sy, ey, dy - sy, v), cells);
+			}
+			if (dx != sx)
+			{
+				Adjust(dst, ix => FormulaShifter.CreateForColumnCopy(ix, dst.SheetName, sx, ex, dx - sx, v), cells);
+			}
+		});
 
 		private static IEnumerable<ICell> Cells(ISheet sh) => sh.Cast<IRow>().SelectMany(r => r.Cells);
 
@@ -197,7 +211,7 @@ namespace JalvoRia.ExcelCreator
 			{
 				return get();
 			}
-			catch (Exception e) when (e is ArgumentException || e is InvalidOperationException || e is FormulaParseException)
+			catch (Exception)
 			{
 				ErrorNo = ErrorNo.InvalidArgument;
 				return none;
@@ -311,8 +325,8 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>Column width in characters: of the selection's first column; set on every selected column.</summary>
 		public double ColWidth
 		{
-			get { return Get(() => Sheet.GetColumnWidth(b.Sx) / 256.0, 0); }
-			set { Try(() => { for (int x = b.Sx; x <= b.Ex; x++) Sheet.SetColumnWidth(x, value * 256); }); }
+			get { return Sel() ? Get(() => Sheet.GetColumnWidth(b.Sx) / 256.0, 0) : 0; }
+			set { if (Sel()) Try(() => { for (int x = b.Sx; x <= b.Ex; x++) Sheet.SetColumnWidth(x, value * 256); }); }
 		}
 
 		/// <summary>Row y's height in points, the sheet's default height when the row does not exist.</summary>
@@ -321,8 +335,8 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>Row height in points: of the selection's first row; set on every selected row.</summary>
 		public double RowHeight
 		{
-			get { return Get(() => HeightOf(b.Sy), 0); }
-			set { Try(() => { for (int y = b.Sy; y <= b.Ey; y++) (Sheet.GetRow(y) ?? Sheet.CreateRow(y)).HeightInPoints = (float)value; }); }
+			get { return Sel() ? Get(() => HeightOf(b.Sy), 0) : 0; }
+			set { if (Sel()) Try(() => { for (int y = b.Sy; y <= b.Ey; y++) (Sheet.GetRow(y) ?? Sheet.CreateRow(y)).HeightInPoints = (float)value; }); }
 		}
 
 		/// <summary>Puts (true) or removes (false) the page break above the selection's first row (row 0 has none above it).</summary>
@@ -330,7 +344,7 @@ namespace JalvoRia.ExcelCreator
 		{
 			set
 			{
-				Try(() =>
+				if (Sel()) Try(() =>
 				{
 					if (value && b.Sy > 0)
 					{
