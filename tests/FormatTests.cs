@@ -33,11 +33,14 @@ public class FormatTests
 		a.Locked = false;
 		a.LineLeftUp(BorderStyle.Dotted, xlColor.Red);
 		a.MergeCells = true;
+		c.Cell("C3").Attr.Locked = true;
+		a.LineRightUp(BorderStyle.Dotted, xlColor.Red);
 		c.CloseBook(true);
 
 		Assert.Equal(0, c.ReadBook(file));
 		Assert.Equal("0.00", c.Cell("C3").Attr.Format);
-		Assert.False(c.Cell("C3").Attr.Locked);
+		Assert.True(c.Cell("C3").Attr.Locked);
+		Assert.False(c.Cell("B2").Attr.Locked);
 		Assert.Equal(xlColor.Green, c.Cell("B2").Attr.BackColor2);
 		Assert.Equal(2, c.Cell("B2").FormatNo);
 		c.CloseBook(false);
@@ -46,11 +49,12 @@ public class FormatTests
 		ICellStyle b2 = S(sh, "B2"), c3 = S(sh, "C3");
 		IFont f = w.GetFontAt(c3.FontIndex);
 		Assert.Equal(("Arial", 14.0, true, (short)xlColor.Red), (f.FontName, f.FontHeightInPoints, f.IsBold, f.Color));
+		Assert.False(f is XSSFFont x && x.GetXSSFColor().IsRGB);
 		Assert.False(w.GetFontAt(S(sh, "A1").FontIndex).IsBold);
 		Assert.Equal((NB.Thin, NB.Thin, NB.None), (b2.BorderTop, b2.BorderLeft, b2.BorderRight));
 		Assert.Equal((NB.Thin, (short)xlColor.Blue), (c3.BorderBottom, c3.BottomBorderColor));
 		Assert.Equal((FillPattern.SolidForeground, (short)xlColor.Yellow), (c3.FillPattern, c3.FillForegroundColor));
-		Assert.Equal((ext == ".xls" ? -90 : 180, BorderDiagonal.Backward), (c3.Rotation, c3.BorderDiagonal));
+		Assert.Equal((ext == ".xls" ? -90 : 180, BorderDiagonal.Both, BorderDiagonal.Backward), (c3.Rotation, c3.BorderDiagonal, b2.BorderDiagonal));
 		Assert.Equal("B2:C3", sh.GetMergedRegion(0).FormatAsString());
 	}
 
@@ -63,6 +67,7 @@ public class FormatTests
 		a.FontColor = Color.FromArgb(255, 1, 2, 3);
 		a.BackColor = Color.Orange;
 		a.Box(BoxType.Ltc, BorderStyle.Medium, Color.Blue);
+		a.LineRightUp(BorderStyle.Thin, Color.Blue);
 		int no = c.Cell("B2").AttrNo;
 		c.Cell("D4").AttrNo = no;
 		Assert.Equal(Color.Orange.ToArgb(), c.Cell("B2").Attr.BackColor.ToArgb());
@@ -72,6 +77,7 @@ public class FormatTests
 		using IWorkbook w = WorkbookFactory.Create(file);
 		XSSFCellStyle s = (XSSFCellStyle)S(w.GetSheetAt(0), "D4");
 		Assert.Equal(new byte[] { 0, 0, 255 }, s.RightBorderXSSFColor.RGB);
+		Assert.Equal(new byte[] { 0, 0, 255 }, s.DiagonalBorderXSSFColor.RGB);
 		Assert.Equal(Color.FromArgb(1, 2, 3).ToArgb(), color);
 	}
 
@@ -95,6 +101,7 @@ public class FormatTests
 		using IWorkbook w = WorkbookFactory.Create(file);
 		IFont f = w.GetFontAt(S(w.GetSheetAt(0), "A1").FontIndex);
 		Assert.Equal(("Meiryo", true, false, FontUnderlineType.Double), (f.FontName, f.IsItalic, f.IsBold, f.Underline));
+		Assert.True(!(w.GetFontAt(0) is XSSFFont x) || x.GetScheme() == FontScheme.NONE);
 	}
 
 	[Fact]

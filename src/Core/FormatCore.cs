@@ -3,8 +3,10 @@ namespace JalvoRia.ExcelCreator
 	using System;
 	using System.Collections.Generic;
 	using NPOI.HSSF.UserModel;
+	using NPOI.OpenXmlFormats.Spreadsheet;
 	using NPOI.SS.UserModel;
 	using NPOI.SS.Util;
+	using NPOI.XSSF.UserModel;
 	using NB = NPOI.SS.UserModel.BorderStyle;
 
 	internal abstract partial class NpoiCore
@@ -13,7 +15,18 @@ namespace JalvoRia.ExcelCreator
 		private IWorkbook clonesBook;
 
 		public bool MergeCellAreaCheckMode { get; set; }
-		public string DefaultFontName { set { if (Ok()) Book.GetFontAt(0).FontName = value; } }
+		public string DefaultFontName
+		{
+			set
+			{
+				IFont f = Ok() ? Book.GetFontAt(0) : null;
+				if (f != null)
+				{
+					f.FontName = value;
+					(f as XSSFFont)?.SetScheme(FontScheme.NONE); // else Excel shows the theme's font
+				}
+			}
+		}
 		public double DefaultFontPoint { set { if (Ok()) Book.GetFontAt(0).FontHeightInPoints = value; } }
 
 		/// <summary>The book's default cell format: XF 15 in .xls, where 0-14 are style records.</summary>
@@ -105,14 +118,20 @@ namespace JalvoRia.ExcelCreator
 					case 2: s.BorderLeft = n; break;
 					case 3: s.BorderRight = n; break;
 					default:
-						int d = (int)s.BorderDiagonal, bit = i - 3;
-						s.BorderDiagonal = (BorderDiagonal)(n == NB.None ? d & ~bit : d | bit);
-						s.BorderDiagonalLineStyle = n;
+						Diagonal(s, i - 3, n);
 						break;
 				}
 				Paint(s, Math.Min(i, 4), color);
 			}
 		});
+
+		/// <summary>Draws diagonal 1 "\" or 2 "/" in style n, or takes it off with None.</summary>
+		protected virtual void Diagonal(ICellStyle s, int bit, NB n)
+		{
+			int d = (int)s.BorderDiagonal;
+			s.BorderDiagonalLineStyle = n;
+			s.BorderDiagonal = (BorderDiagonal)(n == NB.None ? d & ~bit : d | bit);
+		}
 
 		/// <summary>Box draws the outline of the selection, Ltc every cell's edges.</summary>
 		protected void Box(BorderStyle style, BoxType type, object color)
@@ -161,7 +180,12 @@ namespace JalvoRia.ExcelCreator
 
 		public string FontName { set { Font("n" + value, f => f.FontName = value); } }
 		public double FontPoint { set { Font("p" + value, f => f.FontHeightInPoints = value); } }
-		protected void FontColorIndex(xlColor color) => Font("c" + color, f => f.Color = (short)color);
+		/// <summary>A palette colour; an RGB colour that XSSF's font kept would win over it.</summary>
+		protected void FontColorIndex(xlColor color) => Font("c" + color, f =>
+		{
+			(f as XSSFFont)?.SetColor((XSSFColor)null);
+			f.Color = (short)color;
+		});
 
 		/// <summary>Bold, Italic, Underline (kept when already set) and Strikeout.</summary>
 		public System.Drawing.FontStyle FontStyle
@@ -193,7 +217,17 @@ namespace JalvoRia.ExcelCreator
 		public bool Locked
 		{
 			get { return TopStyle?.IsLocked ?? false; }
-			set { Style("K" + value, s => s.IsLocked = value); }
+			set
+			{
+				Style("K" + value, s =>
+				{
+					if (s is XSSFCellStyle x && x.GetCoreXf().protection != null)
+					{
+						x.GetCoreXf().protection = new CT_CellProtection { hidden = s.IsHidden }; // XSSF's clone shares it with its source
+					}
+					s.IsLocked = value;
+				});
+			}
 		}
 
 		/// <summary>true merges the selection (refused with MergeOverlap over an existing merge when MergeCellAreaCheckMode is on,
@@ -260,8 +294,10 @@ namespace JalvoRia.ExcelCreator.Xlsx
 	using System.Drawing;
 	using NPOI.SS.UserModel;
 	using NPOI.XSSF.UserModel;
+	using NPOI.OpenXmlFormats.Spreadsheet;
 	using NPOI.XSSF.UserModel.Extensions;
 	using BorderStyle = JalvoRia.ExcelCreator.BorderStyle;
+	using NB = NPOI.SS.UserModel.BorderStyle;
 
 	internal partial class XlsxCore
 	{
@@ -285,9 +321,13 @@ namespace JalvoRia.ExcelCreator.Xlsx
 			{
 				base.Paint(s, part, color);
 			}
-			else if (part < 5)
+			else if (part < 4)
 			{
-				x.SetBorderColor(new[] { BorderSide.TOP, BorderSide.BOTTOM, BorderSide.LEFT, BorderSide.RIGHT, BorderSide.DIAGONAL }[part], X((Color)color));
+				x.SetBorderColor(new[] { BorderSide.TOP, BorderSide.BOTTOM, BorderSide.LEFT, BorderSide.RIGHT }[part], X((Color)color));
+			}
+			else if (part == 4)
+			{
+				x.SetDiagonalBorderColor(X((Color)color));
 			}
 			else if (part == 5)
 			{
@@ -297,6 +337,24 @@ namespace JalvoRia.ExcelCreator.Xlsx
 			{
 				x.SetFillBackgroundColor(X((Color)color));
 			}
+		}
+
+		/// <summary>On a registered copy of the border: NPOI's flag setter changes a shared border in place, and takes Forward for "\".</summary>
+		protected override void Diagonal(ICellStyle s, int bit, NB n)
+		{
+			XSSFCellStyle x = (XSSFCellStyle)s;
+			s.BorderDiagonalLineStyle = n;
+			CT_Border ct = x.GetCTBorder().Copy();
+			if (bit == 1)
+			{
+				ct.diagonalDown = ct.diagonalDownSpecified = n != NB.None;
+			}
+			else
+			{
+				ct.diagonalUp = ct.diagonalUpSpecified = n != NB.None;
+			}
+			x.GetCoreXf().borderId = (uint)((XSSFWorkbook)Book).GetStylesSource().PutBorder(new XSSFCellBorder(ct));
+			x.GetCoreXf().applyBorder = true;
 		}
 
 		protected override int ColorOf(IFont f)
