@@ -13,14 +13,19 @@ public class PageTests
 	public void PageSetupIsWrittenAndReadBack(string ext)
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ext), name = "";
+		string file = T.Create(c, ext, 2), name = "";
 		int paper = 0, scale = 0, orient = 0, res = 0, h = 0, w = 0;
 		c.SetPrintCenter(3);
 		c.SetSheetMode(true, true, true, true, 2, 1);
 		c.SetPageMode2(2, 80, 8, 3);
+		c.SetPageMode2(1, 1000, 9, 1);
+		Assert.Equal(ErrorNo.InvalidArgument, c.ErrorNo);
 		c.SetMargin2(20, 15, 25, 30, 10, 12);
 		c.Header("hl", "hc", "hr");
 		c.Footer("fl", "fc", "fr");
+		c.SheetNo = 1;
+		c.PrintArea(0, 0, 2, 3);
+		c.SheetNo = 0;
 		c.PrintArea(0, 0, 2, 3);
 		c.PrintTitle(0, 1, 0, 0);
 		c.SetPaperSize(0, 0, "XX", "");
@@ -52,6 +57,7 @@ public class PageTests
 		Assert.Equal("hl hc hr fl fc fr", string.Join(" ", s.Header.Left, s.Header.Center, s.Header.Right, s.Footer.Left, s.Footer.Center, s.Footer.Right));
 		Assert.Equal("Sheet1!$A$1:$C$4", book.GetPrintArea(0));
 		Assert.Equal("1:2 A:A", s.RepeatingRows.FormatAsString() + " " + s.RepeatingColumns.FormatAsString());
+		Assert.Equal(3, book.NumberOfNames);
 	}
 
 	[Fact]

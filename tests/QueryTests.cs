@@ -23,6 +23,7 @@ public class QueryTests
 		s.CreateRow(1).CreateCell(0).SetCellValue("one");
 		IDataValidationHelper h = s.GetDataValidationHelper();
 		s.AddValidationData(h.CreateValidation(h.CreateExplicitListConstraint(new[] { "a", "b" }), new CellRangeAddressList(0, 4, 0, 0)));
+		s.AddValidationData(h.CreateValidation(h.CreateintConstraint(OperatorType.BETWEEN, "1", "100"), new CellRangeAddressList(0, 4, 1, 1)));
 		ISheetConditionalFormatting cf = s.SheetConditionalFormatting;
 		cf.AddConditionalFormatting(new[] { CellRangeAddress.ValueOf("B1:B5") }, cf.CreateConditionalFormattingRule(ComparisonOperator.GreaterThan, "10"));
 		IHyperlink l = wb.GetCreationHelper().CreateHyperlink(HyperlinkType.Url);
@@ -38,7 +39,8 @@ public class QueryTests
 		Assert.Equal(0, c.ReadBook(file));
 		Assert.Equal(2, c.SharedStringCount);
 		Assert.Equal("two", c.GetSharedString(1));
-		Assert.Equal(1, c.GetDataValidationCount());
+		Assert.Equal(2, c.GetDataValidationCount());
+		Assert.Equal(("1", "100"), (c.GetDataValidation(1).Formula1, c.GetDataValidation(1).Formula2));
 		DataValidation v = c.GetDataValidation(0);
 		Assert.Equal(("A1:A5", 3), (v.Cells, v.ValidationType));
 		Assert.Equal(new[] { "a", "b" }, v.ListValues);

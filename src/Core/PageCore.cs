@@ -3,7 +3,9 @@ namespace JalvoRia.ExcelCreator
 	using System;
 	using System.Drawing;
 	using System.Linq;
-	using System.Text.RegularExpressions;
+	using System.Reflection;
+	using NPOI.HSSF.Record;
+	using NPOI.HSSF.UserModel;
 	using NPOI.SS.UserModel;
 	using NPOI.SS.Util;
 
@@ -50,7 +52,7 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>orientation 1 portrait, 2 landscape; scale in percent; paperSize an Excel paper code; pageStart the first page number, 0 automatic.</summary>
 		public void SetPageMode2(int orientation, int scale, int paperSize, int pageStart) => OnPage(s =>
 		{
-			IPrintSetup p = s.PrintSetup;
+			IPrintSetup p = scale < 10 || scale > 400 ? throw new ArgumentOutOfRangeException(nameof(scale)) : s.PrintSetup;
 			p.Landscape = orientation == 2;
 			p.Scale = (short)scale;
 			p.PaperSize = (short)paperSize;
@@ -131,25 +133,21 @@ namespace JalvoRia.ExcelCreator
 			paperName = paper.Name;
 		}
 
-		public void PrintArea(int sx, int sy, int ex, int ey) => OnPage(s => Book.SetPrintArea(b.SheetNo, sx, ex, sy, ey));
+		/// <summary>In .xls the Print_Area name is made through the book first: HSSF's SetPrintArea adds one that the book's name list misses, and its titles split.</summary>
+		public void PrintArea(int sx, int sy, int ex, int ey) => OnPage(s =>
+		{
+			if (Book is HSSFWorkbook && Book.GetPrintArea(b.SheetNo) == null)
+			{
+				typeof(HSSFWorkbook).GetMethod("CreateBuiltInName", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Book, new object[] { NameRecord.BUILTIN_PRINT_AREA, b.SheetNo });
+			}
+			Book.SetPrintArea(b.SheetNo, sx, ex, sy, ey);
+		});
 
-		/// <summary>Rows sy..ey and columns sx..ex repeated on each page, -1 for none; the print area is taken off meanwhile, else HSSF doubles the title name.</summary>
+		/// <summary>Rows sy..ey and columns sx..ex repeated on each page, -1 for none.</summary>
 		public void PrintTitle(int sy, int ey, int sx, int ex) => OnPage(s =>
 		{
-			string area = Book.GetPrintArea(b.SheetNo);
-			Book.RemovePrintArea(b.SheetNo);
-			try
-			{
-				s.RepeatingRows = sy < 0 ? null : new CellRangeAddress(sy, ey, -1, -1);
-				s.RepeatingColumns = sx < 0 ? null : new CellRangeAddress(-1, -1, sx, ex);
-			}
-			finally
-			{
-				if (area != null)
-				{
-					Book.SetPrintArea(b.SheetNo, Regex.Replace(area, @"('(?:[^']|'')*'|[^,!]*)!", ""));
-				}
-			}
+			s.RepeatingRows = sy < 0 ? null : new CellRangeAddress(sy, ey, -1, -1);
+			s.RepeatingColumns = sx < 0 ? null : new CellRangeAddress(-1, -1, sx, ex);
 		});
 	}
 }

@@ -5,6 +5,7 @@ namespace JalvoRia.ExcelCreator
 	using System.Globalization;
 	using System.Linq;
 	using System.Text.RegularExpressions;
+	using NPOI.HSSF.UserModel;
 	using NPOI.HSSF.Util;
 	using NPOI.SS.Format;
 	using NPOI.SS.UserModel;
@@ -79,8 +80,12 @@ namespace JalvoRia.ExcelCreator
 		{
 			IDataValidation v = Sheet.GetDataValidations()[i];
 			IDataValidationConstraint c = v.ValidationConstraint;
-			return new DataValidation { Cells = Cells(v.Regions.CellRangeAddresses), ValidationType = c.GetValidationType(), Formula1 = c.Formula1, Formula2 = c.Formula2, ListValues = c.ExplicitListValues };
+			DVConstraint d = c as DVConstraint;
+			return new DataValidation { Cells = Cells(v.Regions.CellRangeAddresses), ValidationType = c.GetValidationType(), Formula1 = c.Formula1 ?? Bound(d?.Value1), Formula2 = c.Formula2 ?? Bound(d?.Value2), ListValues = c.ExplicitListValues };
 		});
+
+		/// <summary>A number bound that HSSF keeps in Value1/Value2 (NaN when none), leaving the formula null.</summary>
+		private static string Bound(double? value) => value is double x && !double.IsNaN(x) ? x.ToString(CultureInfo.InvariantCulture) : null;
 
 		public ConditionalFormatting GetConditionalFormatting(int index) => At(index, GetConditionalFormattingCount, i =>
 		{
