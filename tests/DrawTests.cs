@@ -21,6 +21,7 @@ public class DrawTests
 		c.Cell("B2:C3");
 		c.LineColor = Color.Red.ToArgb();
 		c.ArrowTypeE = 0x61;
+		c.LineStyle = 0x14;
 		c.AddLine(1, 0, 0, 0, 0, 0, 0, 0, 0);
 		c.InitDrawValue();
 		c.Cell("E2");
@@ -63,9 +64,11 @@ public class DrawTests
 			var ln = ((XSSFConnector)s[0]).GetCTConnector().spPr.ln;
 			Assert.Equal("line", ((XSSFConnector)s[0]).ShapeType.ToString());
 			Assert.Equal(new byte[] { 255, 0, 0 }, ln.solidFill.srgbClr.val);
-			Assert.Equal("triangle lg med", ln.tailEnd.type + " " + ln.tailEnd.w + " " + ln.tailEnd.len);
+			Assert.Equal("triangle lg med dash", ln.tailEnd.type + " " + ln.tailEnd.w + " " + ln.tailEnd.len + " " + ln.prstDash.val);
 			Assert.Equal(5, ((XSSFSimpleShape)s[1]).ShapeType);
 			Assert.Equal(new byte[] { 0, 0, 255 }, ((XSSFSimpleShape)s[1]).GetCTShape().spPr.solidFill.srgbClr.val);
+			Assert.Null(((XSSFSimpleShape)s[1]).GetCTShape().spPr.noFill);
+			Assert.Equal("horz", ((XSSFSimpleShape)s[2]).GetCTShape().txBody.bodyPr.vert.ToString());
 			XSSFTextRun r = ((XSSFSimpleShape)s[2]).TextParagraphs[0].TextRuns[0];
 			Assert.True(r.Text == "Hi" && r.FontFamily == "Arial" && r.FontSize == 14 && r.IsBold);
 		}

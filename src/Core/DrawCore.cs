@@ -125,7 +125,8 @@ namespace JalvoRia.ExcelCreator.Xlsx
 
 	internal partial class XlsxCore
 	{
-		static readonly int[] Dash = { 0, 0, 3, 2, 6, 8, 7, 9, 10, 0, 3, 0, 0, 0, 0, 0 };
+		/// <summary>DrawingML's dash for each lineStyle dash, the one .xls draws.</summary>
+		static readonly int[] Dash = { 0, 0, 9, 8, 2, 4, 3, 5, 6, 0, 9, 0, 0, 0, 0, 0 };
 
 		public bool IsIndex(int color) => color >> 24 == 8;
 		public uint GetColorPal(int color) => (uint)(color & 0xFF);
@@ -142,7 +143,16 @@ namespace JalvoRia.ExcelCreator.Xlsx
 
 		CT_LineProperties Paint(XSSFShape s, Sp.CT_ShapeProperties sp, DrawValue d)
 		{
-			Paint(s, false, d.lineColor, d.lineWeight / 12700.0, Dash[d.lineStyle & 0xF], d.isNoFill, d.fillColor);
+			Paint(s, false, d.lineColor, d.lineWeight / 12700.0, 0, d.isNoFill, d.fillColor);
+			sp.ln.prstDash = new CT_PresetLineDashProperties { val = (ST_PresetLineDashVal)Dash[d.lineStyle & 0xF] };
+			if (d.isNoFill)
+			{
+				sp.solidFill = null;
+			}
+			else
+			{
+				sp.noFill = null; // NPOI's IsNoFill setter adds it even for false
+			}
 			if (d.lineStyle >> 4 > 1)
 			{
 				s.CompoundLineType = (CompoundLineType)(d.lineStyle >> 4 & 0xF);
@@ -197,7 +207,9 @@ namespace JalvoRia.ExcelCreator.Xlsx
 			f.SetColor(new XSSFColor(new[] { (byte)(d.fontColor >> 16), (byte)(d.fontColor >> 8), (byte)d.fontColor }));
 			t.SetText(Rich(new XSSFRichTextString(text ?? ""), f, d.fontName, d.fontPoint, d.fontStyle, d.fontULine));
 			t.VerticalAlignment = (VerticalAlignment)d.textAnchor;
-			t.TextDirection = (TextDirection)(d.textVertical < 2 ? d.textVertical + 1 : d.textVertical);
+			CT_TextBodyProperties p = t.GetCTShape().txBody.bodyPr;
+			p.vert = (ST_TextVerticalType)new[] { 0, 2, 1, 0, 3 }[d.textVertical]; // as .xls; NPOI's TextDirection setter is one off
+			p.vertSpecified = true;
 			t.TextParagraphs.ForEach(p => p.TextAlign = (TextAlign)(d.textAlign + 1));
 		}
 	}
