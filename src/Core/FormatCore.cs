@@ -339,12 +339,19 @@ namespace JalvoRia.ExcelCreator.Xlsx
 			}
 		}
 
-		/// <summary>On a registered copy of the border: NPOI's flag setter changes a shared border in place, and takes Forward for "\".</summary>
+		/// <summary>Style and flag on one registered copy of the border: NPOI's flag setter changes a shared border in place, and takes Forward for "\".</summary>
 		protected override void Diagonal(ICellStyle s, int bit, NB n)
 		{
 			XSSFCellStyle x = (XSSFCellStyle)s;
-			s.BorderDiagonalLineStyle = n;
 			CT_Border ct = x.GetCTBorder().Copy();
+			if (n == NB.None)
+			{
+				ct.unsetDiagonal();
+			}
+			else
+			{
+				(ct.diagonal ?? ct.AddNewDiagonal()).style = (ST_BorderStyle)n;
+			}
 			if (bit == 1)
 			{
 				ct.diagonalDown = ct.diagonalDownSpecified = n != NB.None;
