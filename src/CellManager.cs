@@ -46,7 +46,7 @@ namespace JalvoRia.ExcelCreator
                 }
                 catch
                 {
-                    return errorNo;
+                    return ErrorNo.InvalidFileFormat;
                 }
 
                 if ((errorNo = creator.ErrorNo) != ErrorNo.OK)
@@ -77,7 +77,7 @@ namespace JalvoRia.ExcelCreator
                 }
 
 
-                startIndex = recordIndex;
+                startIndex = recordIndex + i;
 
                 switch (cellInfo.InfoKind)
                 {

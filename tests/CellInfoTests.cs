@@ -48,6 +48,7 @@ public class CellInfoTests
 		root.CellInfoes.Add(Child("C2", "Day", DataType.DateTime, i => i.Format = "yyyy/mm/dd"));
 		root.CellInfoes.Add(Child("D2", "Prices.Price", DataType.Double));
 		root.CellInfoes.Add(Child("E2", "", DataType.Formula, i => i.CellValue.Comment = "=B2*2"));
+		root.CellInfoes.Add(Child("F2", "Name", DataType.String, i => { i.RepeatInfo.RepeatType = RepeatType.Horizontal; i.RepeatInfo.RepeatCondition = RepeatCondition.Times; i.RepeatInfo.RepeatTimes = 2; }));
 
 		using Creator c = new Creator();
 		string file = T.Create(c, ext);
@@ -65,6 +66,8 @@ public class CellInfoTests
 			Assert.Equal(new DateTime(2026, 1, y), row.GetCell(2).DateCellValue);
 			Assert.Equal(y - 0.5, row.GetCell(3).NumericCellValue);
 			Assert.Equal("B2*2", row.GetCell(4).CellFormula);
+			Assert.Equal("item" + (y - 1), row.GetCell(5).StringCellValue);
+			Assert.Equal(y < 3 ? "item" + y : null, row.GetCell(6)?.StringCellValue);
 		}
 		Assert.Null(sheet.GetRow(4));
 	}
@@ -76,5 +79,9 @@ public class CellInfoTests
 		T.Create(c, ".xlsx");
 		Assert.Equal(ErrorNo.InvalidFileFormat, c.SetCellInfo(new CellInfo()));
 		Assert.Equal(ErrorNo.InvalidFileFormat, c.SetCellInfo(null));
+		CellInfo noTable = new CellInfo { InfoKind = InfoKind.Area };
+		noTable.CellValue.DataSource = new DataSet();
+		noTable.CellInfoes.Add(Child("A1", "Name", DataType.String, i => i.RepeatInfo.RepeatType = RepeatType.Vertical));
+		Assert.Equal(ErrorNo.InvalidFileFormat, c.SetCellInfo(noTable));
 	}
 }
