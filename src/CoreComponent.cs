@@ -2,7 +2,6 @@ namespace JalvoRia.ExcelCreator
 {
 	using System;
 	using System.Drawing;
-	using System.IO;
 	using JalvoRia.ExcelCreator.Xls;
 	using JalvoRia.ExcelCreator.Xlsx;
 	using AttrType = JalvoRia.Xls.AttrType;
@@ -71,7 +70,7 @@ namespace JalvoRia.ExcelCreator
 
 		internal void InitXlsDrawValue()
 		{
-			xlsDrawValue.lineColor = 134217792u;
+			xlsDrawValue.lineColor = 0x08000000u | (uint)xlColor.Automatic;
 			xlsDrawValue.lineWeight = 9525;
 			xlsDrawValue.lineStyle = 0;
 			xlsDrawValue.lineDash = 0;
@@ -502,58 +501,38 @@ namespace JalvoRia.ExcelCreator
 
 		internal Point MaxData()
 		{
-			Point rect;
 			if (this.fileType == ExcelFileType.Xlsx) 
 			{
-				rect = xlsxCore.MaxData(MaxEndPoint.Merge); 
+				return xlsxCore.MaxData(MaxEndPoint.Merge);
 			}
-			else 
-			{
-				rect = xlsCore.MaxData(MaxEndPoint.Merge); 
-			}
-			return rect;
+			return xlsCore.MaxData(MaxEndPoint.Merge);
 		}
 
 		internal Point MaxData(MaxEndPoint point)
 		{
-			Point rect;
 			if (this.fileType == ExcelFileType.Xlsx) 
 			{
-				rect = xlsxCore.MaxData(point);
+				return xlsxCore.MaxData(point);
 			}
-			else 
-			{
-				rect = xlsCore.MaxData(point); 
-			}
-			return rect;
+			return xlsCore.MaxData(point);
 		}
 
 		internal Point MaxArea()
 		{
-			Point rect;
 			if (this.fileType == ExcelFileType.Xlsx) 
 			{
-				rect = xlsxCore.MaxArea(MaxEndPoint.Normal);
+				return xlsxCore.MaxArea(MaxEndPoint.Normal);
 			}
-			else 
-			{
-				rect = xlsCore.MaxArea(MaxEndPoint.Normal); 
-			}
-			return rect;
+			return xlsCore.MaxArea(MaxEndPoint.Normal);
 		}
 
 		internal Point MaxArea(MaxEndPoint point)
 		{
-			Point rect;
 			if (this.fileType == ExcelFileType.Xlsx) 
 			{
-				rect = xlsxCore.MaxArea(point);
+				return xlsxCore.MaxArea(point);
 			}
-			else 
-			{
-				rect = xlsCore.MaxArea(point); 
-			}
-			return rect;
+			return xlsCore.MaxArea(point);
 		}
 
 		internal bool VarCheck(string varName)
@@ -567,16 +546,11 @@ namespace JalvoRia.ExcelCreator
 
 		internal Point VarNamePos(String varName, int index)
 		{
-			Point rect;
 			if (this.fileType == ExcelFileType.Xlsx) 
 			{
-				rect = xlsxCore.VarNamePos(varName, index);
+				return xlsxCore.VarNamePos(varName, index);
 			}
-			else 
-			{
-				rect = xlsCore.VarNamePos(varName, index); 
-			}
-			return rect;
+			return xlsCore.VarNamePos(varName, index);
 		}
 
 		internal string[] RangeNames()
@@ -590,16 +564,11 @@ namespace JalvoRia.ExcelCreator
 
 		internal Point NamePos(String cellName)
 		{
-			Point rect;
 			if (this.fileType == ExcelFileType.Xlsx) 
 			{
-				rect = xlsxCore.NamePos(cellName);
+				return xlsxCore.NamePos(cellName);
 			}
-			else 
-			{
-				rect = xlsCore.NamePos(cellName); 
-			}
-			return rect;
+			return xlsCore.NamePos(cellName);
 		}
 
 		internal Rectangle[] NameRangePos(String cellName)
@@ -2457,8 +2426,7 @@ namespace JalvoRia.ExcelCreator
 			{
 				if (this.fileType == ExcelFileType.Xlsx) 
 				{
-					int rgb = this.GetColorRGB(value);
-					xlsxDrawValue.lineColor = rgb; 
+					xlsxDrawValue.lineColor = this.GetColorRGB(value);
 				}
 				else 
 				{
@@ -2713,8 +2681,7 @@ namespace JalvoRia.ExcelCreator
 			{
 				if (this.fileType == ExcelFileType.Xlsx) 
 				{
-					int rgb = this.GetColorRGB(value);
-					xlsxDrawValue.fontColor = rgb; 
+					xlsxDrawValue.fontColor = this.GetColorRGB(value);
 				}
 				else 
 				{
@@ -3145,10 +3112,10 @@ namespace JalvoRia.ExcelCreator
 					uint index = xlsxCore.GetColorPal(color);
 					if (index == 0)
 					{
-						index = 64;
+						index = (uint)xlColor.Automatic;
 					}
 					rgb = (int)xlsxCore.GetPalette((int)index);
-					rgb = -16777216 | rgb >> 16 & 255 | rgb & 65280 | rgb << 16 & 16711680;
+					rgb = unchecked((int)0xFF000000) | rgb >> 16 & 0xFF | rgb & 0xFF00 | rgb << 16 & 0xFF0000;
 				}
 			}
 			return rgb;

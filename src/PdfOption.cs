@@ -1,7 +1,5 @@
 using System.ComponentModel;
 
-using JalvoRia.ExcelCreator;
-
 
 namespace JalvoRia.ExcelCreator 
 {
