@@ -13,7 +13,7 @@ namespace JalvoRia.ExcelCreator
 
 		protected bool Start(int sheetNo)
 		{
-			if (Sel() && sheetNo > 0)
+			if (Selected() && sheetNo > 0)
 			{
 				SheetNo = sheetNo;
 			}
@@ -26,8 +26,8 @@ namespace JalvoRia.ExcelCreator
 		/// + (exoff, eyoff), or width x height from the start when above 0; rowOffset rows lower.</summary>
 		protected IClientAnchor Place(int sxoff, int syoff, int exoff, int eyoff, int width, int height, int rowOffset)
 		{
-			int r = b.Sy + rowOffset;
-			int[] v = { b.Sx, sxoff, r, syoff, width > 0 ? b.Sx : b.Ex + 1, width > 0 ? sxoff + width : exoff, height > 0 ? r : b.Ey + 1 + rowOffset, height > 0 ? syoff + height : eyoff };
+			int r = current.Sy + rowOffset;
+			int[] v = { current.Sx, sxoff, r, syoff, width > 0 ? current.Sx : current.Ex + 1, width > 0 ? sxoff + width : exoff, height > 0 ? r : current.Ey + 1 + rowOffset, height > 0 ? syoff + height : eyoff };
 			for (int i = 0; i < 8; i += 2)
 			{
 				bool x = i % 4 == 0;
@@ -171,7 +171,7 @@ namespace JalvoRia.ExcelCreator.Xlsx
 
 		public void AddLine(int shapeType, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset)
 		{
-			if (Sel())
+			if (Selected())
 			{
 				XSSFConnector c = ((XSSFDrawing)Drawing).CreateConnector((XSSFClientAnchor)Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset));
 				c.ShapeType = (ST_ShapeType)shapeType;
@@ -190,7 +190,7 @@ namespace JalvoRia.ExcelCreator.Xlsx
 
 		public void AddShape(int shapeType, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue drawValue, int rowOffset)
 		{
-			if (Sel())
+			if (Selected())
 			{
 				Simple(((XSSFDrawing)Drawing).CreateSimpleShape((XSSFClientAnchor)Place(sxoff, syoff, exoff, eyoff, width, height, rowOffset)), shapeType, drawValue);
 			}
@@ -198,7 +198,7 @@ namespace JalvoRia.ExcelCreator.Xlsx
 
 		public void AddTextBox(int shapeType, string text, int sxoff, int syoff, int exoff, int eyoff, int width, int height, DrawValue d, int rowOffset)
 		{
-			if (!Sel())
+			if (!Selected())
 			{
 				return;
 			}

@@ -36,7 +36,7 @@ namespace JalvoRia.ExcelCreator
 		protected ICellStyle StyleAt(int x, int y) => Sheet.GetRow(y)?.GetCell(x)?.CellStyle ?? DefaultStyle;
 
 		/// <summary>The style of the selection's top-left cell, null without a book.</summary>
-		protected ICellStyle TopStyle => Sel() ? StyleAt(b.Sx, b.Sy) : null;
+		protected ICellStyle TopStyle => Selected() ? StyleAt(current.Sx, current.Sy) : null;
 
 		/// <summary>Gives every cell of the selection a clone of its style with the change made; one clone serves each (old style, change).</summary>
 		protected void Style(string key, Action<ICellStyle> change)
@@ -136,7 +136,7 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>Box draws the outline of the selection, Ltc every cell's edges.</summary>
 		protected void Box(BorderStyle style, BoxType type, object color)
 		{
-			if (!Sel())
+			if (!Selected())
 			{
 				return;
 			}
@@ -145,17 +145,16 @@ namespace JalvoRia.ExcelCreator
 				Line(15, style, color);
 				return;
 			}
-			BookInfo k = b;
-			int[] r = { k.Sx, k.Sy, k.Ex, k.Ey };
+			int[] r = { current.Sx, current.Sy, current.Ex, current.Ey };
 			for (int i = 0; i < 4; i++)
 			{
-				k.Sx = i == 3 ? r[2] : r[0];
-				k.Ex = i == 2 ? r[0] : r[2];
-				k.Sy = i == 1 ? r[3] : r[1];
-				k.Ey = i == 0 ? r[1] : r[3];
+				current.Sx = i == 3 ? r[2] : r[0];
+				current.Ex = i == 2 ? r[0] : r[2];
+				current.Sy = i == 1 ? r[3] : r[1];
+				current.Ey = i == 0 ? r[1] : r[3];
 				Line(1 << i, style, color);
 			}
-			k.Sx = r[0]; k.Sy = r[1]; k.Ex = r[2]; k.Ey = r[3];
+			current.Sx = r[0]; current.Sy = r[1]; current.Ex = r[2]; current.Ey = r[3];
 		}
 
 		public int AttrNo
@@ -236,12 +235,12 @@ namespace JalvoRia.ExcelCreator
 		{
 			set
 			{
-				if (!Sel())
+				if (!Selected())
 				{
 					return;
 				}
 				ISheet sh = Sheet;
-				CellRangeAddress r = new CellRangeAddress(b.Sy, b.Ey, b.Sx, b.Ex);
+				CellRangeAddress r = new CellRangeAddress(current.Sy, current.Ey, current.Sx, current.Ex);
 				for (int i = sh.NumMergedRegions - 1; i >= 0; i--)
 				{
 					if (sh.GetMergedRegion(i).Intersects(r))

@@ -39,7 +39,7 @@ namespace JalvoRia.ExcelCreator
 				return false;
 			}
 			Rectangle r = areas[0].Area;
-			b.SheetNo = areas[0].Sheet;
+			current.SheetNo = areas[0].Sheet;
 			sx = r.Left; sy = r.Top; ex = r.Right; ey = r.Bottom;
 			return true;
 		}
@@ -97,7 +97,7 @@ namespace JalvoRia.ExcelCreator
 		public Point VarNamePos(string varName, int index)
 		{
 			ICell c = Ok() ? VarCells(varName ?? "").ElementAtOrDefault(index) : null;
-			if (c == null && b != null)
+			if (c == null && current != null)
 			{
 				ErrorNo = ErrorNo.VarNotFound;
 			}
@@ -170,7 +170,7 @@ namespace JalvoRia.ExcelCreator
 				{
 					AreaReference a = new AreaReference(part, Book.SpreadsheetVersion);
 					CellReference f = a.FirstCell, l = a.LastCell;
-					int sheet = f.SheetName == null ? (n.SheetIndex < 0 ? b.SheetNo : n.SheetIndex) : Book.GetSheetIndex(f.SheetName);
+					int sheet = f.SheetName == null ? (n.SheetIndex < 0 ? current.SheetNo : n.SheetIndex) : Book.GetSheetIndex(f.SheetName);
 					list.Add((sheet, Rectangle.FromLTRB(f.Col, f.Row, l.Col, l.Row)));
 				}
 			}
@@ -206,16 +206,16 @@ namespace JalvoRia.ExcelCreator
 		});
 
 		public void DeleteRange(string cellName, Rectangle rc) => ChangeName(cellName, false, list => list.RemoveAll(a => a.Area == rc) > 0);
-		public void AppendRange(string cellName, Rectangle rc) => ChangeName(cellName, true, list => { list.Add((b.SheetNo, rc)); return true; });
+		public void AppendRange(string cellName, Rectangle rc) => ChangeName(cellName, true, list => { list.Add((current.SheetNo, rc)); return true; });
 
 		/// <summary>Changes the areas of a name's first definition (made on create when missing); a name left with none is removed.</summary>
 		private void ChangeName(string cellName, bool create, Func<List<(int Sheet, Rectangle Area)>, bool> change)
 		{
 			IName n = Ok() ? Names(cellName).FirstOrDefault() : null;
 			bool made = n == null && create;
-			if (b == null || n == null && !create)
+			if (current == null || n == null && !create)
 			{
-				ErrorNo = b == null ? ErrorNo.NoOpenBook : ErrorNo.NameNotFound;
+				ErrorNo = current == null ? ErrorNo.NoOpenBook : ErrorNo.NameNotFound;
 				return;
 			}
 			try

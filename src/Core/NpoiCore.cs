@@ -20,7 +20,7 @@ namespace JalvoRia.ExcelCreator
 		public int SheetNo;
 		public int Sx, Sy, Ex, Ey;
 		/// <summary>The error of a failed Cell, Pos or SheetNo: nothing is selected until a Cell or Pos succeeds.</summary>
-		public ErrorNo Lost;
+		public ErrorNo SelectionError;
 		public ISheet ClipSheet;
 		public int ClipSx, ClipSy, ClipEx, ClipEy;
 
@@ -34,7 +34,8 @@ namespace JalvoRia.ExcelCreator
 	internal abstract partial class NpoiCore : IDisposable
 	{
 		protected readonly int code;
-		protected BookInfo b;
+		/// <summary>The current book, null when none is open.</summary>
+		protected BookInfo current;
 
 		protected NpoiCore(int code)
 		{
@@ -43,7 +44,7 @@ namespace JalvoRia.ExcelCreator
 
 		public void Dispose()
 		{
-			b = null;
+			current = null;
 		}
 
 		public ErrorNo ErrorNo { get; internal set; }
@@ -61,32 +62,33 @@ namespace JalvoRia.ExcelCreator
 
 		protected IWorkbook Book
 		{
-			get { return b.Book; }
+			get { return current.Book; }
 		}
 
 		protected ISheet Sheet
 		{
-			get { return b.Book.GetSheetAt(b.SheetNo); }
+			get { return current.Book.GetSheetAt(current.SheetNo); }
 		}
 
 		/// <summary>Starts a call: clears ErrorNo, or sets NoOpenBook and answers false.</summary>
 		protected bool Ok()
 		{
-			ErrorNo = b == null ? ErrorNo.NoOpenBook : ErrorNo.OK;
-			return b != null;
+			ErrorNo = current == null ? ErrorNo.NoOpenBook : ErrorNo.OK;
+			return current != null;
 		}
 
 		/// <summary>Starts a call on the selection: Ok, and false with the error of a failed selection while nothing is selected.</summary>
-		protected bool Sel()
+		protected bool Selected()
 		{
-			if (Ok() && b.Lost != ErrorNo.OK)
+			if (Ok() && current.SelectionError != ErrorNo.OK)
 			{
-				ErrorNo = b.Lost;
+				ErrorNo = current.SelectionError;
 			}
 			return ErrorNo == ErrorNo.OK;
 		}
 
-		protected int Fail(ErrorNo errorNo)
+		/// <summary>Sets ErrorNo and answers it as the call's number.</summary>
+		protected int Result(ErrorNo errorNo)
 		{
 			ErrorNo = errorNo;
 			return (int)errorNo;
@@ -100,8 +102,8 @@ namespace JalvoRia.ExcelCreator
 			{
 				book.CreateSheet("Sheet" + i);
 			}
-			b = new BookInfo { Book = book, FileName = fileName ?? "", Stream = outStream };
-			return Fail(ErrorNo.OK);
+			current = new BookInfo { Book = book, FileName = fileName ?? "", Stream = outStream };
+			return Result(ErrorNo.OK);
 		}
 
 		protected int Open(string fileName, Stream outStream, Func<byte[]> source, string password, bool readOnly)
@@ -113,18 +115,18 @@ namespace JalvoRia.ExcelCreator
 			}
 			catch (Exception e) when (e is FileNotFoundException || e is DirectoryNotFoundException)
 			{
-				return Fail(ErrorNo.FileNotFound);
+				return Result(ErrorNo.FileNotFound);
 			}
 			catch (Exception)
 			{
-				return Fail(ErrorNo.InvalidFileFormat);
+				return Result(ErrorNo.InvalidFileFormat);
 			}
 			if (book.GetType() != NewBook().GetType())
 			{
-				return Fail(ErrorNo.InvalidFileFormat);
+				return Result(ErrorNo.InvalidFileFormat);
 			}
-			b = new BookInfo { Book = book, FileName = fileName ?? "", Stream = outStream, ReadOnly = readOnly };
-			return Fail(ErrorNo.OK);
+			current = new BookInfo { Book = book, FileName = fileName ?? "", Stream = outStream, ReadOnly = readOnly };
+			return Result(ErrorNo.OK);
 		}
 
 		internal static byte[] ReadAll(Stream stream)
@@ -159,24 +161,24 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>Hands back the book that the call opened; it stays the current book.</summary>
 		protected int Ex(int result, out object bookInfo)
 		{
-			bookInfo = result == 0 ? b : null;
+			bookInfo = result == (int)ErrorNo.OK ? current : null;
 			return result;
 		}
 
 		public void SelectBook(object bookInfo)
 		{
-			b = bookInfo as BookInfo;
+			current = bookInfo as BookInfo;
 			Ok();
 		}
 
 		public void CloseBookEx(bool closeMode, object bookInfo)
 		{
-			BookInfo current = b;
-			b = bookInfo as BookInfo;
+			BookInfo previous = current;
+			current = bookInfo as BookInfo;
 			CloseBook(closeMode);
-			if (current != bookInfo)
+			if (previous != bookInfo)
 			{
-				b = current;
+				current = previous;
 			}
 		}
 
@@ -189,16 +191,16 @@ namespace JalvoRia.ExcelCreator
 			}
 			try
 			{
-				if (closeMode && !b.ReadOnly)
+				if (closeMode && !current.ReadOnly)
 				{
 					BeforeWrite();
-					if (b.Stream != null)
+					if (current.Stream != null)
 					{
-						Book.Write(b.Stream, true);
+						Book.Write(current.Stream, true);
 					}
 					else
 					{
-						using (FileStream fs = File.Create(b.FileName))
+						using (FileStream fs = File.Create(current.FileName))
 						{
 							Book.Write(fs, false);
 						}
@@ -209,17 +211,17 @@ namespace JalvoRia.ExcelCreator
 			{
 				ErrorNo = ErrorNo.FileWriteError;
 			}
-			b = null;
+			current = null;
 		}
 
 		public string OpenFileName
 		{
-			get { return b == null ? "" : b.FileName; }
+			get { return current == null ? "" : current.FileName; }
 		}
 
 		public bool IsStream
 		{
-			get { return b != null && b.Stream != null; }
+			get { return current != null && current.Stream != null; }
 		}
 
 		/// <summary>Selects the current sheet; the selection stays where it was.</summary>
@@ -229,11 +231,11 @@ namespace JalvoRia.ExcelCreator
 			{
 				if (Ok() && (value < 0 || value >= Book.NumberOfSheets))
 				{
-					ErrorNo = b.Lost = ErrorNo.InvalidSheet;
+					ErrorNo = current.SelectionError = ErrorNo.InvalidSheet;
 				}
-				else if (b != null)
+				else if (current != null)
 				{
-					b.SheetNo = value;
+					current.SheetNo = value;
 				}
 			}
 		}
@@ -251,9 +253,9 @@ namespace JalvoRia.ExcelCreator
 			{
 				Pos(sx + cx, sy + cy, ex + cx, ey + cy);
 			}
-			else if (b != null)
+			else if (current != null)
 			{
-				b.Lost = ErrorNo;
+				current.SelectionError = ErrorNo;
 			}
 		}
 
@@ -278,22 +280,22 @@ namespace JalvoRia.ExcelCreator
 			SpreadsheetVersion v = Book.SpreadsheetVersion;
 			if (Math.Min(Math.Min(sx, sy), Math.Min(ex, ey)) < 0 || Math.Max(sx, ex) > v.LastColumnIndex || Math.Max(sy, ey) > v.LastRowIndex)
 			{
-				ErrorNo = b.Lost = ErrorNo.InvalidAddress;
+				ErrorNo = current.SelectionError = ErrorNo.InvalidAddress;
 				return;
 			}
-			b.Lost = ErrorNo.OK;
-			b.Sx = Math.Min(sx, ex);
-			b.Sy = Math.Min(sy, ey);
-			b.Ex = Math.Max(sx, ex);
-			b.Ey = Math.Max(sy, ey);
+			current.SelectionError = ErrorNo.OK;
+			current.Sx = Math.Min(sx, ex);
+			current.Sy = Math.Min(sy, ey);
+			current.Ex = Math.Max(sx, ex);
+			current.Ey = Math.Max(sy, ey);
 		}
 
 		public void GetCurrentPos(ref int x, ref int y)
 		{
 			if (Ok())
 			{
-				x = b.Sx;
-				y = b.Sy;
+				x = current.Sx;
+				y = current.Sy;
 			}
 		}
 
@@ -325,22 +327,22 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>The selection's top-left cell, null when it does not exist.</summary>
 		protected ICell FindCell()
 		{
-			return Sel() ? Sheet.GetRow(b.Sy)?.GetCell(b.Sx) : null;
+			return Selected() ? Sheet.GetRow(current.Sy)?.GetCell(current.Sx) : null;
 		}
 
 		/// <summary>Acts on every cell of the selection.</summary>
 		protected void ForEach(Action<ICell> action)
 		{
-			if (!Sel())
+			if (!Selected())
 			{
 				return;
 			}
 			ISheet sheet = Sheet;
 			try
 			{
-				for (int y = b.Sy; y <= b.Ey; y++)
+				for (int y = current.Sy; y <= current.Ey; y++)
 				{
-					for (int x = b.Sx; x <= b.Ex; x++)
+					for (int x = current.Sx; x <= current.Ex; x++)
 					{
 						action(GetCell(sheet, x, y));
 					}
@@ -517,32 +519,32 @@ namespace JalvoRia.ExcelCreator
 		public void Copy(string cell)
 		{
 			int sx = 0, sy = 0, ex = 0, ey = 0;
-			if (!Sel())
+			if (!Selected())
 			{
 				return;
 			}
 			ISheet src = Sheet;
 			if (string.IsNullOrEmpty(cell))
 			{
-				b.ClipSheet = src;
-				b.ClipSx = b.Sx; b.ClipSy = b.Sy; b.ClipEx = b.Ex; b.ClipEy = b.Ey;
+				current.ClipSheet = src;
+				current.ClipSx = current.Sx; current.ClipSy = current.Sy; current.ClipEx = current.Ex; current.ClipEy = current.Ey;
 			}
 			else if (Area(cell, ref sx, ref sy, ref ex, ref ey))
 			{
-				CopyTo(src, b.Sx, b.Sy, b.Ex, b.Ey, sx, sy);
+				CopyTo(src, current.Sx, current.Sy, current.Ex, current.Ey, sx, sy);
 			}
 		}
 
 		/// <summary>Pastes the copied area's values and formats at the selection's top-left cell.</summary>
 		public void Paste()
 		{
-			if (Sel() && b.ClipSheet == null)
+			if (Selected() && current.ClipSheet == null)
 			{
 				ErrorNo = ErrorNo.InvalidArgument;
 			}
 			else if (ErrorNo == ErrorNo.OK)
 			{
-				CopyTo(b.ClipSheet, b.ClipSx, b.ClipSy, b.ClipEx, b.ClipEy, b.Sx, b.Sy);
+				CopyTo(current.ClipSheet, current.ClipSx, current.ClipSy, current.ClipEx, current.ClipEy, current.Sx, current.Sy);
 			}
 		}
 

@@ -136,11 +136,11 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>In .xls the Print_Area name is made through the book first: HSSF's SetPrintArea adds one that the book's name list misses, and its titles split.</summary>
 		public void PrintArea(int sx, int sy, int ex, int ey) => OnPage(s =>
 		{
-			if (Book is HSSFWorkbook && Book.GetPrintArea(b.SheetNo) == null)
+			if (Book is HSSFWorkbook && Book.GetPrintArea(current.SheetNo) == null)
 			{
-				typeof(HSSFWorkbook).GetMethod("CreateBuiltInName", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Book, new object[] { NameRecord.BUILTIN_PRINT_AREA, b.SheetNo });
+				typeof(HSSFWorkbook).GetMethod("CreateBuiltInName", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Book, new object[] { NameRecord.BUILTIN_PRINT_AREA, current.SheetNo });
 			}
-			Book.SetPrintArea(b.SheetNo, sx, ex, sy, ey);
+			Book.SetPrintArea(current.SheetNo, sx, ex, sy, ey);
 		});
 
 		/// <summary>Rows sy..ey and columns sx..ex repeated on each page, -1 for none.</summary>

@@ -220,7 +220,7 @@ namespace JalvoRia.ExcelCreator
 
 		private void Try(Action action, int no = 0) => Get(() => { action(); return 0; }, 0, no);
 
-		/// <summary>Runs a sheet operation and keeps b.SheetNo on the same sheet, or on the nearest one when it is gone.</summary>
+		/// <summary>Runs a sheet operation and keeps current.SheetNo on the same sheet, or on the nearest one when it is gone.</summary>
 		private void Keep(Action action)
 		{
 			ISheet cur = Sheet;
@@ -231,7 +231,7 @@ namespace JalvoRia.ExcelCreator
 			finally
 			{
 				int i = Book.GetSheetIndex(cur);
-				b.SheetNo = i >= 0 ? i : Math.Min(b.SheetNo, Book.NumberOfSheets - 1);
+				current.SheetNo = i >= 0 ? i : Math.Min(current.SheetNo, Book.NumberOfSheets - 1);
 			}
 		}
 
@@ -262,7 +262,7 @@ namespace JalvoRia.ExcelCreator
 		public string SheetName
 		{
 			get { return Get(() => Sheet.SheetName, ""); }
-			set { Try(() => Book.SetSheetName(b.SheetNo, value)); }
+			set { Try(() => Book.SetSheetName(current.SheetNo, value)); }
 		}
 
 		/// <summary>Inserts sheetCount new sheets "SheetN" at insertPosition (appends when it is outside).</summary>
@@ -315,18 +315,18 @@ namespace JalvoRia.ExcelCreator
 			set { Try(() => Select(value), value); }
 		}
 
-		public void Activate() => Try(() => Select(b.SheetNo));
+		public void Activate() => Try(() => Select(current.SheetNo));
 		public bool ModeGrid { set { Try(() => Sheet.DisplayGridlines = value); } }
 		public int Zoom { set { Try(() => Sheet.SetZoom(value)); } }
-		public bool IsVisibleSheet => Get(() => !Book.IsSheetHidden(b.SheetNo) && !Book.IsSheetVeryHidden(b.SheetNo), false);
+		public bool IsVisibleSheet => Get(() => !Book.IsSheetHidden(current.SheetNo) && !Book.IsSheetVeryHidden(current.SheetNo), false);
 		public bool IsProtectedSheet => Get(() => Sheet.Protect, false);
 		public bool TabSelected { set { Try(() => Sheet.IsSelected = value); } }
 
 		/// <summary>Column width in characters: of the selection's first column; set on every selected column.</summary>
 		public double ColWidth
 		{
-			get { return Sel() ? Get(() => Sheet.GetColumnWidth(b.Sx) / 256.0, 0) : 0; }
-			set { if (Sel()) Try(() => { for (int x = b.Sx; x <= b.Ex; x++) Sheet.SetColumnWidth(x, value * 256); }); }
+			get { return Selected() ? Get(() => Sheet.GetColumnWidth(current.Sx) / 256.0, 0) : 0; }
+			set { if (Selected()) Try(() => { for (int x = current.Sx; x <= current.Ex; x++) Sheet.SetColumnWidth(x, value * 256); }); }
 		}
 
 		/// <summary>Row y's height in points, the sheet's default height when the row does not exist.</summary>
@@ -335,8 +335,8 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>Row height in points: of the selection's first row; set on every selected row.</summary>
 		public double RowHeight
 		{
-			get { return Sel() ? Get(() => HeightOf(b.Sy), 0) : 0; }
-			set { if (Sel()) Try(() => { for (int y = b.Sy; y <= b.Ey; y++) (Sheet.GetRow(y) ?? Sheet.CreateRow(y)).HeightInPoints = (float)value; }); }
+			get { return Selected() ? Get(() => HeightOf(current.Sy), 0) : 0; }
+			set { if (Selected()) Try(() => { for (int y = current.Sy; y <= current.Ey; y++) (Sheet.GetRow(y) ?? Sheet.CreateRow(y)).HeightInPoints = (float)value; }); }
 		}
 
 		/// <summary>Puts (true) or removes (false) the page break above the selection's first row (row 0 has none above it).</summary>
@@ -344,15 +344,15 @@ namespace JalvoRia.ExcelCreator
 		{
 			set
 			{
-				if (Sel()) Try(() =>
+				if (Selected()) Try(() =>
 				{
-					if (value && b.Sy > 0)
+					if (value && current.Sy > 0)
 					{
-						Sheet.SetRowBreak(b.Sy - 1);
+						Sheet.SetRowBreak(current.Sy - 1);
 					}
-					else if (b.Sy > 0)
+					else if (current.Sy > 0)
 					{
-						Sheet.RemoveRowBreak(b.Sy - 1);
+						Sheet.RemoveRowBreak(current.Sy - 1);
 					}
 				});
 			}
