@@ -5,6 +5,7 @@ namespace JalvoRia.ExcelCreator
 	using System.IO;
 	using JalvoRia.ExcelCreator.Design;
 	using NPOI.POIFS.FileSystem;
+	using NPOI.POIFS.Storage;
 
 	/// <summary>Creates, fills and reads Excel books (.xlsx and .xls).</summary>
 	public class Creator : IDisposable
@@ -27,7 +28,7 @@ namespace JalvoRia.ExcelCreator
 		private static ExcelFileType TypeOf(Stream stream)
 		{
 			byte[] head = new byte[8];
-			if (stream.Read(head, 0, 8) < 8 || BitConverter.ToUInt64(head, 0) != 0xE11AB1A1E011CFD0)
+			if (stream.Read(head, 0, 8) < 8 || BitConverter.ToInt64(head, 0) != HeaderBlockConstants._signature)
 			{
 				return ExcelFileType.Xlsx;
 			}

@@ -3,13 +3,14 @@ namespace JalvoRia.ExcelCreator
 	using System;
 	using System.IO;
 	using NPOI.SS.UserModel;
+	using NPOI.Util;
 
 	internal abstract partial class NpoiCore
 	{
 		/// <summary>px pixels in a cell cellPx wide (x) or high, in anchor units.</summary>
 		protected abstract int AnchorOffset(int px, double cellPx, bool x);
 
-		protected IDrawing Drawing => Sheet.DrawingPatriarch ?? (IDrawing)Sheet.CreateDrawingPatriarch();
+		protected IDrawing Drawing => Sheet.DrawingPatriarch ?? Sheet.CreateDrawingPatriarch();
 
 		protected bool Start(int sheetNo)
 		{
@@ -20,7 +21,7 @@ namespace JalvoRia.ExcelCreator
 			return ErrorNo == ErrorNo.OK;
 		}
 
-		double CellPx(int i, bool x) => x ? Sheet.GetColumnWidthInPixels(i) : HeightOf(i) * 96 / 72;
+		double CellPx(int i, bool x) => x ? Sheet.GetColumnWidthInPixels(i) : HeightOf(i) * Units.PIXEL_DPI / Units.POINT_DPI;
 
 		/// <summary>Anchors a drawing (pixels) from the selection's top-left corner + (sxoff, syoff) to its bottom-right corner
 		/// + (exoff, eyoff), or width x height from the start when above 0; rowOffset rows lower.</summary>
@@ -98,6 +99,7 @@ namespace JalvoRia.ExcelCreator.Xlsx
 	using NPOI.HSSF.Record;
 	using NPOI.OpenXmlFormats.Dml;
 	using NPOI.SS.UserModel;
+	using NPOI.Util;
 	using NPOI.XSSF.UserModel;
 	using Sp = NPOI.OpenXmlFormats.Dml.Spreadsheet;
 
@@ -139,11 +141,11 @@ namespace JalvoRia.ExcelCreator.Xlsx
 		}
 
 		/// <summary>EMU.</summary>
-		protected override int AnchorOffset(int px, double cellPx, bool x) => px * 9525;
+		protected override int AnchorOffset(int px, double cellPx, bool x) => px * Units.EMU_PER_PIXEL;
 
 		CT_LineProperties Paint(XSSFShape s, Sp.CT_ShapeProperties sp, DrawValue d)
 		{
-			Paint(s, false, d.lineColor, d.lineWeight / 12700.0, 0, d.isNoFill, d.fillColor);
+			Paint(s, false, d.lineColor, d.lineWeight / (double)Units.EMU_PER_POINT, 0, d.isNoFill, d.fillColor);
 			sp.ln.prstDash = new CT_PresetLineDashProperties { val = (ST_PresetLineDashVal)Dash[d.lineStyle & 0xF] };
 			if (d.isNoFill)
 			{

@@ -7,7 +7,7 @@ namespace JalvoRia.ExcelCreator
 	using NPOI.SS.UserModel;
 	using NPOI.SS.Util;
 	using NPOI.XSSF.UserModel;
-	using NB = NPOI.SS.UserModel.BorderStyle;
+	using NpoiBorderStyle = NPOI.SS.UserModel.BorderStyle;
 
 	internal abstract partial class NpoiCore
 	{
@@ -30,7 +30,7 @@ namespace JalvoRia.ExcelCreator
 		public double DefaultFontPoint { set { if (Ok()) Book.GetFontAt(0).FontHeightInPoints = value; } }
 
 		/// <summary>The book's default cell format: XF 15 in .xls, where 0-14 are style records.</summary>
-		protected ICellStyle DefaultStyle => Book.GetCellStyleAt((short)(Book is HSSFWorkbook ? 15 : 0));
+		protected ICellStyle DefaultStyle => Book.GetCellStyleAt(Book is HSSFWorkbook ? 15 : 0);
 
 		/// <summary>The style of the cell at x, y of the current sheet (the book's default style when the cell does not exist).</summary>
 		protected ICellStyle StyleAt(int x, int y) => Sheet.GetRow(y)?.GetCell(x)?.CellStyle ?? DefaultStyle;
@@ -104,7 +104,7 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>Draws the lines whose bits are in sides (1 top, 2 bottom, 4 left, 8 right, 16 "\", 32 "/") on every cell of the selection.</summary>
 		protected void Line(int sides, BorderStyle style, object color) => Style("L" + sides + style + color, s =>
 		{
-			NB n = (NB)((int)style >> 8);
+			NpoiBorderStyle n = (NpoiBorderStyle)((int)style >> 8);
 			for (int i = 0; i < 6; i++)
 			{
 				if ((sides >> i & 1) == 0)
@@ -126,11 +126,11 @@ namespace JalvoRia.ExcelCreator
 		});
 
 		/// <summary>Draws diagonal 1 "\" or 2 "/" in style n, or takes it off with None.</summary>
-		protected virtual void Diagonal(ICellStyle s, int bit, NB n)
+		protected virtual void Diagonal(ICellStyle s, int bit, NpoiBorderStyle n)
 		{
 			int d = (int)s.BorderDiagonal;
 			s.BorderDiagonalLineStyle = n;
-			s.BorderDiagonal = (BorderDiagonal)(n == NB.None ? d & ~bit : d | bit);
+			s.BorderDiagonal = (BorderDiagonal)(n == NpoiBorderStyle.None ? d & ~bit : d | bit);
 		}
 
 		/// <summary>Box draws the outline of the selection, Ltc every cell's edges.</summary>
@@ -182,7 +182,7 @@ namespace JalvoRia.ExcelCreator
 		/// <summary>A palette colour; an RGB colour that XSSF's font kept would win over it.</summary>
 		protected void FontColorIndex(xlColor color) => Font("c" + color, f =>
 		{
-			(f as XSSFFont)?.SetColor((XSSFColor)null);
+			(f as XSSFFont)?.SetColor(null);
 			f.Color = (short)color;
 		});
 
@@ -296,11 +296,11 @@ namespace JalvoRia.ExcelCreator.Xlsx
 	using NPOI.OpenXmlFormats.Spreadsheet;
 	using NPOI.XSSF.UserModel.Extensions;
 	using BorderStyle = JalvoRia.ExcelCreator.BorderStyle;
-	using NB = NPOI.SS.UserModel.BorderStyle;
+	using NpoiBorderStyle = NPOI.SS.UserModel.BorderStyle;
 
 	internal partial class XlsxCore
 	{
-		private static XSSFColor X(Color c) => new XSSFColor { RGB = new[] { c.R, c.G, c.B } };
+		private static XSSFColor XssfColor(Color c) => new XSSFColor { RGB = new[] { c.R, c.G, c.B } };
 
 		protected override IFont NewFont(IFont old)
 		{
@@ -322,28 +322,28 @@ namespace JalvoRia.ExcelCreator.Xlsx
 			}
 			else if (part < 4)
 			{
-				x.SetBorderColor(new[] { BorderSide.TOP, BorderSide.BOTTOM, BorderSide.LEFT, BorderSide.RIGHT }[part], X((Color)color));
+				x.SetBorderColor(new[] { BorderSide.TOP, BorderSide.BOTTOM, BorderSide.LEFT, BorderSide.RIGHT }[part], XssfColor((Color)color));
 			}
 			else if (part == 4)
 			{
-				x.SetDiagonalBorderColor(X((Color)color));
+				x.SetDiagonalBorderColor(XssfColor((Color)color));
 			}
 			else if (part == 5)
 			{
-				x.SetFillForegroundColor(X((Color)color));
+				x.SetFillForegroundColor(XssfColor((Color)color));
 			}
 			else
 			{
-				x.SetFillBackgroundColor(X((Color)color));
+				x.SetFillBackgroundColor(XssfColor((Color)color));
 			}
 		}
 
 		/// <summary>Style and flag on one registered copy of the border: NPOI's flag setter changes a shared border in place, and takes Forward for "\".</summary>
-		protected override void Diagonal(ICellStyle s, int bit, NB n)
+		protected override void Diagonal(ICellStyle s, int bit, NpoiBorderStyle n)
 		{
 			XSSFCellStyle x = (XSSFCellStyle)s;
 			CT_Border ct = x.GetCTBorder().Copy();
-			if (n == NB.None)
+			if (n == NpoiBorderStyle.None)
 			{
 				ct.unsetDiagonal();
 			}
@@ -353,11 +353,11 @@ namespace JalvoRia.ExcelCreator.Xlsx
 			}
 			if (bit == 1)
 			{
-				ct.diagonalDown = ct.diagonalDownSpecified = n != NB.None;
+				ct.diagonalDown = ct.diagonalDownSpecified = n != NpoiBorderStyle.None;
 			}
 			else
 			{
-				ct.diagonalUp = ct.diagonalUpSpecified = n != NB.None;
+				ct.diagonalUp = ct.diagonalUpSpecified = n != NpoiBorderStyle.None;
 			}
 			x.GetCoreXf().borderId = (uint)((XSSFWorkbook)Book).GetStylesSource().PutBorder(new XSSFCellBorder(ct));
 			x.GetCoreXf().applyBorder = true;
@@ -370,7 +370,7 @@ namespace JalvoRia.ExcelCreator.Xlsx
 		}
 
 		public int GetFormatNo(int x, int y) => Ok() ? StyleAt(x, y).DataFormat : 0;
-		public Color FontColor { set { Font("C" + value.ToArgb(), f => ((XSSFFont)f).SetColor(X(value))); } }
+		public Color FontColor { set { Font("C" + value.ToArgb(), f => ((XSSFFont)f).SetColor(XssfColor(value))); } }
 		public xlColor FontColor2 { set { FontColorIndex(value); } }
 
 		public Color BackColor

@@ -37,20 +37,20 @@ namespace JalvoRia.ExcelCreator
 			}
 		}, sheetNo);
 
-		private void Copy(int k, int s, int d) => Try(() =>
+		private void Copy(int axis, int s, int d) => Try(() =>
 		{
 			if (d >= 0)
 			{
-				CopyLine(Sheet, k, s, d);
+				CopyLine(Sheet, axis, s, d);
 			}
 			else
 			{
-				clip[k] = Sheet;
-				clipAt[k] = s;
+				clip[axis] = Sheet;
+				clipAt[axis] = s;
 			}
 		});
 
-		private void Paste(int k, int d) => Try(() => CopyLine(clip[k] ?? throw new ArgumentException("nothing copied"), k, clipAt[k], d));
+		private void Paste(int axis, int d) => Try(() => CopyLine(clip[axis] ?? throw new ArgumentException("nothing copied"), axis, clipAt[axis], d));
 
 		/// <summary>Where line x goes when the lines from first on move by n (n &lt; 0 deletes the -n lines before first: -1).</summary>
 		protected static int Map(int x, int first, int n) => x >= first ? x + n : n < 0 && x >= first + n ? -1 : x;
@@ -62,14 +62,14 @@ namespace JalvoRia.ExcelCreator
 			return (a < 0 ? first + n : a, z < 0 ? first + n - 1 : z);
 		}
 
-		/// <summary>Moves the rows (k = 0) or columns (k = 1) from first on by n with their formats, heights or widths and merges; formulas follow.</summary>
-		protected void Shift(int k, int first, int n) => Try(() =>
+		/// <summary>Moves the rows (axis = 0) or columns (axis = 1) from first on by n with their formats, heights or widths and merges; formulas follow.</summary>
+		protected void Shift(int axis, int first, int n) => Try(() =>
 		{
 			ISheet sh = Sheet;
 			SpreadsheetVersion v = Book.SpreadsheetVersion;
 			List<CellRangeAddress> merges = sh.MergedRegions;
 			sh.RemoveMergedRegions(Enumerable.Range(0, merges.Count).ToList());
-			if (k == 0)
+			if (axis == 0)
 			{
 				for (int y = first + Math.Min(n, 0); y < first; y++)
 				{
@@ -99,24 +99,24 @@ namespace JalvoRia.ExcelCreator
 			}
 			foreach (CellRangeAddress r in merges)
 			{
-				(int f, int l) = Span(k == 0 ? r.FirstRow : r.FirstColumn, k == 0 ? r.LastRow : r.LastColumn, first, n);
-				if (f < l || f == l && (k == 0 ? r.FirstColumn < r.LastColumn : r.FirstRow < r.LastRow))
+				(int f, int l) = Span(axis == 0 ? r.FirstRow : r.FirstColumn, axis == 0 ? r.LastRow : r.LastColumn, first, n);
+				if (f < l || f == l && (axis == 0 ? r.FirstColumn < r.LastColumn : r.FirstRow < r.LastRow))
 				{
-					sh.AddMergedRegionUnsafe(k == 0 ? new CellRangeAddress(f, l, r.FirstColumn, r.LastColumn) : new CellRangeAddress(r.FirstRow, r.LastRow, f, l));
+					sh.AddMergedRegionUnsafe(axis == 0 ? new CellRangeAddress(f, l, r.FirstColumn, r.LastColumn) : new CellRangeAddress(r.FirstRow, r.LastRow, f, l));
 				}
 			}
-			if (clip[k] == sh && (clipAt[k] = Map(clipAt[k], first, n)) < 0)
+			if (clip[axis] == sh && (clipAt[axis] = Map(clipAt[axis], first, n)) < 0)
 			{
-				clip[k] = null;
+				clip[axis] = null;
 			}
 		});
 
 		/// <summary>Copies row or column s of src over line d of the current sheet: cells, formulas (moved along), height or width, merges.</summary>
-		private void CopyLine(ISheet src, int k, int s, int d)
+		private void CopyLine(ISheet src, int axis, int s, int d)
 		{
 			ISheet dst = Sheet;
 			SpreadsheetVersion v = Book.SpreadsheetVersion;
-			if (k == 0)
+			if (axis == 0)
 			{
 				CopyArea(src, 0, s, Math.Max(src.GetRow(s)?.LastCellNum ?? 0, dst.GetRow(d)?.LastCellNum ?? 0) - 1, s, dst, 0, d);
 				if (src.GetRow(s) != null)
@@ -129,9 +129,9 @@ namespace JalvoRia.ExcelCreator
 				CopyArea(src, s, 0, s, Math.Max(src.LastRowNum, dst.LastRowNum), dst, d, 0);
 				dst.SetColumnWidth(d, src.GetColumnWidth(s));
 			}
-			Func<int, FormulaShifter> make = ix => k == 0 ? FormulaShifter.CreateForRowCopy(ix, dst.SheetName, s, s, d - s, v) : FormulaShifter.CreateForColumnCopy(ix, dst.SheetName, s, s, d - s, v);
-			Adjust(dst, make, Cells(dst).Where(c => (k == 0 ? c.RowIndex : c.ColumnIndex) == d));
-			Func<CellRangeAddress, int, bool> inLine = (r, i) => k == 0 ? r.FirstRow == i && r.LastRow == i : r.FirstColumn == i && r.LastColumn == i;
+			Func<int, FormulaShifter> make = ix => axis == 0 ? FormulaShifter.CreateForRowCopy(ix, dst.SheetName, s, s, d - s, v) : FormulaShifter.CreateForColumnCopy(ix, dst.SheetName, s, s, d - s, v);
+			Adjust(dst, make, Cells(dst).Where(c => (axis == 0 ? c.RowIndex : c.ColumnIndex) == d));
+			Func<CellRangeAddress, int, bool> inLine = (r, i) => axis == 0 ? r.FirstRow == i && r.LastRow == i : r.FirstColumn == i && r.LastColumn == i;
 			List<CellRangeAddress> merges = src.MergedRegions.Where(r => inLine(r, s)).ToList();
 			for (int i = dst.NumMergedRegions - 1; i >= 0; i--)
 			{
@@ -142,7 +142,7 @@ namespace JalvoRia.ExcelCreator
 			}
 			foreach (CellRangeAddress r in merges)
 			{
-				dst.AddMergedRegionUnsafe(k == 0 ? new CellRangeAddress(d, d, r.FirstColumn, r.LastColumn) : new CellRangeAddress(r.FirstRow, r.LastRow, d, d));
+				dst.AddMergedRegionUnsafe(axis == 0 ? new CellRangeAddress(d, d, r.FirstColumn, r.LastColumn) : new CellRangeAddress(r.FirstRow, r.LastRow, d, d));
 			}
 		}
 
