@@ -3,7 +3,7 @@ using System.IO;
 using JalvoRia.ExcelCreator;
 using Xunit;
 
-public static class T
+public static class TestBook
 {
 	/// <summary>A new path in the temp folder for a test book.</summary>
 	public static string File(string ext) => Path.Combine(Path.GetTempPath(), "jrxc-" + Guid.NewGuid().ToString("N") + ext);
@@ -26,7 +26,7 @@ public class BookTests
 	public void CreatedBookIsWrittenAndReadBackWithEveryValueKind(string ext)
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ext, 2);
+		string file = TestBook.Create(c, ext, 2);
 		DateTime day = new DateTime(2026, 12, 11);
 		c.Cell("A1").Value = "text";
 		c.Cell("B1").Long = 42;
@@ -56,7 +56,7 @@ public class BookTests
 	public void Int64RoundTripsOnXlsx()
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ".xlsx");
+		string file = TestBook.Create(c, ".xlsx");
 		c.Cell("A1").Int64 = 1L << 40;
 		c.CloseBook(true);
 		c.ReadBook(file);
@@ -69,11 +69,11 @@ public class BookTests
 	public void TemplateIsFilledIntoANewFileAndStreams(string ext)
 	{
 		using Creator c = new Creator();
-		string template = T.Create(c, ext);
+		string template = TestBook.Create(c, ext);
 		c.Cell("A1").Value = "kept";
 		c.CloseBook(true);
 
-		string output = T.File(ext);
+		string output = TestBook.File(ext);
 		Assert.Equal(0, c.OpenBook(output, template));
 		Assert.Equal((output, false), (c.OpenFileName, c.IsStream));
 		c.Cell("B2").Value = "filled";
@@ -85,7 +85,7 @@ public class BookTests
 		c.Cell("C3").Value = 3;
 		c.CloseBook(true);
 
-		string discarded = T.File(ext);
+		string discarded = TestBook.File(ext);
 		Assert.Equal(0, c.OpenBookEmbed(discarded, new MemoryStream(ms.ToArray())));
 		Assert.Equal("kept", c.Cell("A1").Str);
 		Assert.Equal("filled", c.Cell("B2").Str);
@@ -100,8 +100,8 @@ public class BookTests
 	public void MissingTemplateOrNoBookGivesErrorNo()
 	{
 		using Creator c = new Creator();
-		Assert.Equal((int)ErrorNo.FileNotFound, c.OpenBook(T.File(".xlsx"), T.File(".xlsx")));
-		string junk = T.File(".xlsx");
+		Assert.Equal((int)ErrorNo.FileNotFound, c.OpenBook(TestBook.File(".xlsx"), TestBook.File(".xlsx")));
+		string junk = TestBook.File(".xlsx");
 		File.WriteAllText(junk, "no book");
 		Assert.Equal((int)ErrorNo.InvalidFileFormat, c.ReadBook(junk));
 		c.Cell("A1").Value = 1;
@@ -114,7 +114,7 @@ public class BookTests
 	public void RangeWriteCopyPasteAndClear(string ext)
 	{
 		using Creator c = new Creator();
-		T.Create(c, ext);
+		TestBook.Create(c, ext);
 		c.Cell("A1:B2").Value = 7;
 		c.Cell("A1", 1, 1).Value = 8;
 		int x = 0, y = 0;

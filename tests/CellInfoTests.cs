@@ -51,7 +51,7 @@ public class CellInfoTests
 		root.CellInfoes.Add(Child("F2", "Name", DataType.String, i => { i.RepeatInfo.RepeatType = RepeatType.Horizontal; i.RepeatInfo.RepeatCondition = RepeatCondition.Times; i.RepeatInfo.RepeatTimes = 2; }));
 
 		using Creator c = new Creator();
-		string file = T.Create(c, ext);
+		string file = TestBook.Create(c, ext);
 		Assert.Equal(ErrorNo.OK, c.SetCellInfo(root));
 		c.CloseBook(true);
 
@@ -76,7 +76,7 @@ public class CellInfoTests
 	public void EmptyDesignIsRefused()
 	{
 		using Creator c = new Creator();
-		T.Create(c, ".xlsx");
+		TestBook.Create(c, ".xlsx");
 		Assert.Equal(ErrorNo.InvalidFileFormat, c.SetCellInfo(new CellInfo()));
 		Assert.Equal(ErrorNo.InvalidFileFormat, c.SetCellInfo(null));
 		CellInfo noTable = new CellInfo { InfoKind = InfoKind.Area };

@@ -16,7 +16,7 @@ public class DrawTests
 	public void LineShapeTextBoxAndPictureAreDrawn(string ext)
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ext), png = T.File(".png");
+		string file = TestBook.Create(c, ext), png = TestBook.File(".png");
 		File.WriteAllBytes(png, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
 		c.Cell("B2:C3");
 		c.LineColor = Color.Red.ToArgb();
@@ -80,10 +80,10 @@ public class DrawTests
 		using Creator c = new Creator();
 		c.AddShape(5, 0, 0, 0, 0, 0, 0, 0, 0);
 		Assert.Equal(ErrorNo.NoOpenBook, c.ErrorNo);
-		T.Create(c, ".xls");
+		TestBook.Create(c, ".xls");
 		c.AddShape(2, 0, 0, 0, 0, 0, 0, 0, 0);
 		Assert.Equal(ErrorNo.InvalidArgument, c.ErrorNo);
-		string txt = T.File(".txt");
+		string txt = TestBook.File(".txt");
 		c.AddImage(txt, 0, 0, 0, 0, 0, 0, 0, 0);
 		Assert.Equal(ErrorNo.FileNotFound, c.ErrorNo);
 		File.WriteAllText(txt, "text");

@@ -9,7 +9,7 @@ using NB = NPOI.SS.UserModel.BorderStyle;
 
 public class FormatTests
 {
-	static ICellStyle S(ISheet s, string a) => s.GetRow(a[1] - '1').GetCell(a[0] - 'A').CellStyle;
+	static ICellStyle StyleAt(ISheet s, string a) => s.GetRow(a[1] - '1').GetCell(a[0] - 'A').CellStyle;
 
 	[Theory]
 	[InlineData(".xlsx")]
@@ -17,7 +17,7 @@ public class FormatTests
 	public void RangeFormatsLeaveSharedStylesAlone(string ext)
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ext);
+		string file = TestBook.Create(c, ext);
 		c.Cell("A1").Str = "plain";
 		CellAttr a = c.Cell("B2:C3").Attr;
 		a.FontName = "Arial";
@@ -46,11 +46,11 @@ public class FormatTests
 		c.CloseBook(false);
 		using IWorkbook w = WorkbookFactory.Create(file);
 		ISheet sh = w.GetSheetAt(0);
-		ICellStyle b2 = S(sh, "B2"), c3 = S(sh, "C3");
+		ICellStyle b2 = StyleAt(sh, "B2"), c3 = StyleAt(sh, "C3");
 		IFont f = w.GetFontAt(c3.FontIndex);
 		Assert.Equal(("Arial", 14.0, true, (short)xlColor.Red), (f.FontName, f.FontHeightInPoints, f.IsBold, f.Color));
 		Assert.False(f is XSSFFont x && x.GetXSSFColor().IsRGB);
-		Assert.False(w.GetFontAt(S(sh, "A1").FontIndex).IsBold);
+		Assert.False(w.GetFontAt(StyleAt(sh, "A1").FontIndex).IsBold);
 		Assert.Equal((NB.Thin, NB.Thin, NB.None), (b2.BorderTop, b2.BorderLeft, b2.BorderRight));
 		Assert.Equal((NB.Thin, (short)xlColor.Blue), (c3.BorderBottom, c3.BottomBorderColor));
 		Assert.Equal((FillPattern.SolidForeground, (short)xlColor.Yellow), (c3.FillPattern, c3.FillForegroundColor));
@@ -62,7 +62,7 @@ public class FormatTests
 	public void XlsxTakesRgbColoursAndStyleNumbers()
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ".xlsx");
+		string file = TestBook.Create(c, ".xlsx");
 		CellAttr a = c.Cell("B2").Attr;
 		a.FontColor = Color.FromArgb(255, 1, 2, 3);
 		a.BackColor = Color.Orange;
@@ -75,7 +75,7 @@ public class FormatTests
 		c.GetFont(1, ref name, ref point, ref color, ref style, ref u);
 		c.CloseBook(true);
 		using IWorkbook w = WorkbookFactory.Create(file);
-		XSSFCellStyle s = (XSSFCellStyle)S(w.GetSheetAt(0), "D4");
+		XSSFCellStyle s = (XSSFCellStyle)StyleAt(w.GetSheetAt(0), "D4");
 		Assert.Equal(new byte[] { 0, 0, 255 }, s.RightBorderXSSFColor.RGB);
 		Assert.Equal(new byte[] { 0, 0, 255 }, s.DiagonalBorderXSSFColor.RGB);
 		Assert.Equal(Color.FromArgb(1, 2, 3).ToArgb(), color);
@@ -87,7 +87,7 @@ public class FormatTests
 	public void DefaultFontIsFontZeroAndBadFontIsRefused(string ext)
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ext);
+		string file = TestBook.Create(c, ext);
 		c.DefaultFontName = "Meiryo";
 		c.DefaultFontPoint = 9;
 		c.Cell("A1").Attr.FontULine = FontULine.Double;
@@ -99,7 +99,7 @@ public class FormatTests
 		Assert.Equal(ErrorNo.InvalidArgument, c.ErrorNo);
 		c.CloseBook(true);
 		using IWorkbook w = WorkbookFactory.Create(file);
-		IFont f = w.GetFontAt(S(w.GetSheetAt(0), "A1").FontIndex);
+		IFont f = w.GetFontAt(StyleAt(w.GetSheetAt(0), "A1").FontIndex);
 		Assert.Equal(("Meiryo", true, false, FontUnderlineType.Double), (f.FontName, f.IsItalic, f.IsBold, f.Underline));
 		Assert.True(!(w.GetFontAt(0) is XSSFFont x) || x.GetScheme() == FontScheme.NONE);
 	}
@@ -108,7 +108,7 @@ public class FormatTests
 	public void OverlappingMergeIsRefusedWithTheCheckOn()
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ".xlsx");
+		string file = TestBook.Create(c, ".xlsx");
 		c.MergeCellAreaCheckMode = true;
 		c.Cell("A1:B2").Attr.MergeCells = true;
 		c.Cell("B2:C3").Attr.MergeCells = true;

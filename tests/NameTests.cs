@@ -13,7 +13,7 @@ public class NameTests
 	public void TemplateNamesAndVariablesAreReadFilledAndChanged(string ext)
 	{
 		using Creator c = new Creator();
-		string tpl = T.Create(c, ext, 2), file = T.File(ext);
+		string tpl = TestBook.Create(c, ext, 2), file = TestBook.File(ext);
 		c.Cell("B2").Value = "**Name";
 		c.Cell("C2").Value = "**Qty";
 		c.Cell("C3").Value = "**Qty";
@@ -62,7 +62,7 @@ public class NameTests
 	public void ExtentsAndMergesAreReadBack(string ext)
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ext);
+		string file = TestBook.Create(c, ext);
 		c.Cell("A1").Value = "a";
 		c.Cell("C5").Value = 2;
 		c.Cell("E6").Value = null;
@@ -90,7 +90,7 @@ public class NameTests
 	public void MissingVariablesNamesAndAreasAreReported()
 	{
 		using Creator c = new Creator();
-		T.Create(c, ".xlsx");
+		TestBook.Create(c, ".xlsx");
 		Assert.False(c.VarCheck("Nope"));
 		c.Cell("**Nope");
 		Assert.Equal(ErrorNo.VarNotFound, c.ErrorNo);

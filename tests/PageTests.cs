@@ -13,7 +13,7 @@ public class PageTests
 	public void PageSetupIsWrittenAndReadBack(string ext)
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ext, 2), name = "";
+		string file = TestBook.Create(c, ext, 2), name = "";
 		int paper = 0, scale = 0, orient = 0, res = 0, h = 0, w = 0;
 		c.SetPrintCenter(3);
 		c.SetSheetMode(true, true, true, true, 2, 1);
@@ -64,7 +64,7 @@ public class PageTests
 	public void XlsxKeepsFirstAndEvenHeadersAndCommentsAtEnd()
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ".xlsx");
+		string file = TestBook.Create(c, ".xlsx");
 		c.HeaderFooterMode = HeaderFooterMode.FirstPage | HeaderFooterMode.OddEven;
 		c.Header2("", "first", "", HeaderFooterType.First);
 		c.Footer2("", "", "even", HeaderFooterType.Even);

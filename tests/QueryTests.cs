@@ -29,7 +29,7 @@ public class QueryTests
 		IHyperlink l = wb.GetCreationHelper().CreateHyperlink(HyperlinkType.Url);
 		l.Address = "https://example.com/";
 		s.GetRow(1).CreateCell(2).Hyperlink = l;
-		string file = T.File(ext);
+		string file = TestBook.File(ext);
 		using (FileStream fs = File.Create(file))
 		{
 			wb.Write(fs, false);
@@ -81,7 +81,7 @@ public class QueryTests
 	public void FullCalcOnloadIsWritten()
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ".xlsx");
+		string file = TestBook.Create(c, ".xlsx");
 		c.FullCalcOnload = true;
 		c.ChangeRefSheetAddress = true;
 		Assert.True(c.ChangeRefSheetAddress);

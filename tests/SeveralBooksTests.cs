@@ -7,11 +7,11 @@ public class SeveralBooksTests
 	public void TwoBooksAreFilledInTurnsAndClosedApart()
 	{
 		using Creator c = new Creator();
-		string template = T.Create(c, ".xls");
+		string template = TestBook.Create(c, ".xls");
 		c.Cell("A1").Value = "template";
 		c.CloseBook(true);
 
-		string xlsx = T.File(".xlsx"), xls = T.File(".xls");
+		string xlsx = TestBook.File(".xlsx"), xls = TestBook.File(".xls");
 		Assert.Equal(0, c.CreateBookEx(xlsx, 1, xlsxVersion.ver2007, out object first));
 		Assert.Equal(0, c.OpenBookEx(xls, template, out object second));
 		c.Cell("B1").Value = "second";

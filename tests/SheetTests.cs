@@ -11,7 +11,7 @@ using Xunit;
 public class SheetTests
 {
 	/// <summary>An NPOI-built template: rows (or columns) "v1".."v4", line 1 styled, merged and sized, a formula on line 4.</summary>
-	static string Tpl(string ext, bool rows, Action<ISheet> more = null)
+	static string Template(string ext, bool rows, Action<ISheet> more = null)
 	{
 		IWorkbook wb = ext == ".xls" ? new HSSFWorkbook() : new XSSFWorkbook();
 		ISheet s = wb.CreateSheet("S");
@@ -26,7 +26,7 @@ public class SheetTests
 		Cell(s, rows, 4, 3).SetCellFormula(rows ? "A2" : "B1");
 		if (rows) s.GetRow(1).HeightInPoints = 30; else s.SetColumnWidth(1, 20 * 256);
 		more?.Invoke(s);
-		string file = T.File(ext);
+		string file = TestBook.File(ext);
 		using (FileStream fs = File.Create(file)) wb.Write(fs, false);
 		return file;
 	}
@@ -48,8 +48,8 @@ public class SheetTests
 	public void LinesMoveWithFormatsMergesAndFormulas(string ext, bool rows)
 	{
 		using Creator c = new Creator();
-		string file = T.File(ext);
-		Assert.Equal(0, c.OpenBook(file, Tpl(ext, rows, s => { s.AddMergedRegion(rows ? new CellRangeAddress(0, 1, 5, 5) : new CellRangeAddress(5, 5, 0, 1)); Cell(s, rows, 3, 3).SetCellValue(9); })));
+		string file = TestBook.File(ext);
+		Assert.Equal(0, c.OpenBook(file, Template(ext, rows, s => { s.AddMergedRegion(rows ? new CellRangeAddress(0, 1, 5, 5) : new CellRangeAddress(5, 5, 0, 1)); Cell(s, rows, 3, 3).SetCellValue(9); })));
 		if (rows) { c.RowCopy(1); c.RowInsertCopied(1); c.RowDelete(3); c.RowClear(0); c.RowCopy(1, 5); }
 		else { c.ColumnCopy(1); c.ColumnInsertCopied(1); c.ColumnDelete(3); c.ColumnClear(0); c.ColumnCopy(1, 5); }
 		ISheet s = Reopen(c, file).GetSheetAt(0);
@@ -67,8 +67,8 @@ public class SheetTests
 	public void TableGrowsAndShrinksWithItsRows()
 	{
 		using Creator c = new Creator();
-		string file = T.File(".xlsx");
-		Assert.Equal(0, c.OpenBook(file, Tpl(".xlsx", true, s => ((XSSFSheet)s).CreateTable().SetCellReferences(new AreaReference("A1:B4", SpreadsheetVersion.EXCEL2007)))));
+		string file = TestBook.File(".xlsx");
+		Assert.Equal(0, c.OpenBook(file, Template(".xlsx", true, s => ((XSSFSheet)s).CreateTable().SetCellReferences(new AreaReference("A1:B4", SpreadsheetVersion.EXCEL2007)))));
 		c.TableRowInsert(2, 2);
 		c.TableRowDelete(1);
 		Assert.Equal("A1:B5", ((XSSFSheet)Reopen(c, file).GetSheetAt(0)).GetTables()[0].GetCTTable().@ref);
@@ -80,7 +80,7 @@ public class SheetTests
 	public void SheetsAreAddedCopiedRenamedAndDeletedInOrder(string ext)
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ext, 2);
+		string file = TestBook.Create(c, ext, 2);
 		c.SheetNo = 1;
 		c.AddSheet(2, 0);
 		c.SheetName = "Two";
@@ -111,7 +111,7 @@ public class SheetTests
 	public void HeightsWidthsBreaksAndRowCopyExReadBack(string ext)
 	{
 		using Creator c = new Creator();
-		string file = T.Create(c, ext, 2);
+		string file = TestBook.Create(c, ext, 2);
 		c.Cell("A2:B3").RowHeight = 25;
 		c.Cell("B1:C1").ColWidth = 12;
 		c.Cell("A5").Break = true;
@@ -136,7 +136,7 @@ public class SheetTests
 		using Creator c = new Creator();
 		c.AddSheet(1, 0);
 		Assert.Equal(ErrorNo.NoOpenBook, c.ErrorNo);
-		T.Create(c, ".xlsx");
+		TestBook.Create(c, ".xlsx");
 		c.RowCopy(0);
 		c.RowDelete(0);
 		c.RowPaste(1);
